@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; all behaviour comes from OnGUIWindow.
+/// </summary>
+public class VehicleUpgradesGUIWindow : OnGUIWindow
+{
+    #region Methods
+
+    #endregion Methods
+}
