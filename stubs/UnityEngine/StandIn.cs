@@ -1,0 +1,229 @@
+// Not Unity's API: the driver of the engine stand-in. It advances frames (fixed steps, Start, Update, coroutines,
+// invokes, LateUpdate, end of frame, destroys), resets everything between tests and holds the settings a host sets.
+// Nothing in the game's code calls it; the start and the tests do.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class StandIn
+    {
+        static readonly List<GameObject> s_Objects = new List<GameObject>();
+        static readonly List<Component> s_Tracked = new List<Component>();
+        static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
+        static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
+        static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
+        internal static float s_LevelLoadTime;
+
+        class InvokeEntry { public MonoBehaviour owner; public string method; public float due, rate; public int frame; }
+
+        /// <summary>The frame length Frame() uses.</summary>
+        public static float DefaultDeltaTime = 1f / 60f;
+        /// <summary>Whether Debug writes to the console; everything logged is kept in Logged either way.</summary>
+        public static bool LogToConsole = true;
+        public static readonly List<KeyValuePair<LogType, string>> Logged = new List<KeyValuePair<LogType, string>>();
+        /// <summary>Where Application.persistentDataPath points; a folder under the temp folder when null.</summary>
+        public static string PersistentDataPath;
+        public static bool QuitRequested;
+        public static RuntimePlatform Platform { get { return Application.platform; } set { Application.platform = value; } }
+        public static string Identifier { get { return Application.identifier; } set { Application.identifier = value; } }
+
+        /// <summary>Destroys every object without messages and sets time, prefs, random and logs back to their start.</summary>
+        public static void Reset()
+        {
+            foreach (GameObject g in s_Objects.ToList())
+            {
+                g.m_Destroyed = true;
+                foreach (Component c in g.m_Components) c.m_Destroyed = true;
+            }
+            s_Objects.Clear(); s_Tracked.Clear(); s_Coroutines.Clear(); s_Destroys.Clear(); s_Invokes.Clear();
+            Time.s_Time = Time.s_Delta = Time.s_Unscaled = Time.s_UnscaledTime = Time.s_Real = Time.s_FixedTime = 0f;
+            Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; s_LevelLoadTime = 0f;
+            PlayerPrefs.DeleteAll(); Random.InitState(0); Logged.Clear(); QuitRequested = false;
+            Application.platform = RuntimePlatform.Android; Application.targetFrameRate = -1;
+        }
+
+        /// <summary>Runs one frame of DefaultDeltaTime seconds.</summary>
+        public static void Frame() { Frame(DefaultDeltaTime); }
+
+        /// <summary>Runs count frames.</summary>
+        public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
+
+        /// <summary>Runs frames until the given unscaled seconds have passed.</summary>
+        public static void RunFor(float seconds)
+        {
+            float end = Time.s_UnscaledTime + seconds - 1E-4f;
+            while (Time.s_UnscaledTime < end) Frame();
+        }
+
+        /// <summary>Runs frames until the condition holds or maxFrames have run; tells whether it held.</summary>
+        public static bool RunUntil(Func<bool> condition, int maxFrames = 10000)
+        {
+            for (int i = 0; i < maxFrames; i++) { if (condition()) return true; Frame(); }
+            return condition();
+        }
+
+        public static void Frame(float dt)
+        {
+            Time.frameCount++;
+            Time.s_Unscaled = dt; Time.s_UnscaledTime += dt; Time.s_Real += dt;
+            Time.s_Delta = Mathf.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
+            float target = Time.s_Time + Time.s_Delta;
+            while (Time.fixedDeltaTime > 0f && Time.s_FixedTime + Time.fixedDeltaTime <= target + 1E-5f)
+            {
+                Time.s_FixedTime += Time.fixedDeltaTime;
+                Time.s_InFixed = true;
+                RunStarts();
+                Broadcast("FixedUpdate");
+                Resume(c => c.m_Wait is WaitForFixedUpdate);
+                Time.s_InFixed = false;
+            }
+            Time.s_Time = target;
+            RunStarts();
+            Broadcast("Update");
+            RunInvokes();
+            Resume(ReadyInUpdate);
+            Broadcast("LateUpdate");
+            Resume(c => c.m_Wait is WaitForEndOfFrame);
+            RunDestroys();
+        }
+
+        static void RunStarts()
+        {
+            for (bool any = true; any;)
+            {
+                any = false;
+                foreach (Component c in s_Tracked.ToList())
+                {
+                    if (c.m_Started || !c.m_LiveEnabled || c.m_Destroyed || !(c is MonoBehaviour)) continue;
+                    c.m_Started = any = true;
+                    Messages.Call(c, "Start");
+                }
+            }
+        }
+
+        /// <summary>Calls a message on every enabled, started behaviour of active objects, in creation order.</summary>
+        public static void Broadcast(string message, params object[] args)
+        {
+            foreach (Component c in s_Tracked.ToList())
+                if (c.m_Started && c.m_LiveEnabled && !c.m_Destroyed) Messages.Call(c, message, args);
+        }
+
+        internal static void Register(GameObject g) { s_Objects.Add(g); }
+        internal static void Unregister(GameObject g) { s_Objects.Remove(g); }
+        internal static void Track(Component c) { if (!(c is Transform)) s_Tracked.Add(c); }
+        internal static void Untrack(Component c)
+        {
+            s_Tracked.Remove(c);
+            s_Invokes.RemoveAll(i => i.owner == (object)c);
+        }
+        internal static IEnumerable<GameObject> AllGameObjects() { return s_Objects.Where(g => !g.m_Destroyed).ToList(); }
+        internal static IEnumerable<GameObject> Roots() { return AllGameObjects().Where(g => g.transform.parent == null); }
+        internal static IEnumerable<Object> FindAll(Type type)
+        {
+            IEnumerable<GameObject> active = AllGameObjects().Where(g => g.activeInHierarchy);
+            if (type == typeof(GameObject)) return active.Cast<Object>();
+            return active.SelectMany(g => g.m_Components.ToList()).Where(c => type.IsInstanceOfType(c) && !c.m_Destroyed).Cast<Object>();
+        }
+
+        internal static void ScheduleDestroy(Object obj, float time) { s_Destroys.Add(new KeyValuePair<Object, float>(obj, time)); }
+        static void RunDestroys()
+        {
+            foreach (var d in s_Destroys.Where(d => d.Value <= Time.time).ToList())
+            {
+                s_Destroys.Remove(d);
+                if (d.Key) d.Key.DestroyNow();
+            }
+        }
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            if (routine == null) { Debug.LogError("Coroutine couldn't be started: the routine is null."); return null; }
+            if (!owner || !owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + (owner ? owner.name : "") + "' is inactive!");
+                return null;
+            }
+            var c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+            c.m_Stack.Push(routine);
+            s_Coroutines.Add(c);
+            Advance(c);
+            return c;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+        {
+            foreach (Coroutine c in s_Coroutines.Where(c => c.m_Owner == (object)owner && (which == null || which(c))).ToList())
+            {
+                c.m_Done = true;
+                s_Coroutines.Remove(c);
+            }
+        }
+
+        static bool ReadyInUpdate(Coroutine c)
+        {
+            if (c.m_Wait is WaitForFixedUpdate || c.m_Wait is WaitForEndOfFrame || Time.frameCount < c.m_ResumeFrame) return false;
+            if (c.m_Wait is WaitForSeconds) return Time.time >= c.m_WaitUntil;
+            if (c.m_Wait is Coroutine other) return other.m_Done;
+            return true;
+        }
+
+        static void Resume(Func<Coroutine, bool> ready)
+        {
+            foreach (Coroutine c in s_Coroutines.ToList())
+                if (!c.m_Done && ready(c)) Advance(c);
+        }
+
+        // Runs the coroutine to its next yield; a yielded IEnumerator (a CustomYieldInstruction too) runs nested.
+        static void Advance(Coroutine c)
+        {
+            while (!c.m_Done)
+            {
+                IEnumerator top = c.m_Stack.Peek();
+                bool moved;
+                try { moved = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); moved = false; c.m_Stack.Clear(); }
+                if (c.m_Done) return;
+                if (!moved)
+                {
+                    if (c.m_Stack.Count > 0) c.m_Stack.Pop();
+                    if (c.m_Stack.Count == 0) { c.m_Done = true; s_Coroutines.Remove(c); return; }
+                    continue;
+                }
+                object y = top.Current;
+                if (y is IEnumerator nested) { c.m_Stack.Push(nested); continue; }
+                if (y is Coroutine other && other.m_Done) continue;
+                c.m_Wait = y;
+                c.m_ResumeFrame = Time.frameCount + 1;
+                if (y is WaitForSeconds w) c.m_WaitUntil = Time.time + w.m_Seconds;
+                return;
+            }
+        }
+
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+        {
+            s_Invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time, rate = rate, frame = Time.frameCount });
+        }
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            s_Invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
+        }
+        internal static bool IsInvoking(MonoBehaviour owner, string method)
+        {
+            return s_Invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
+        }
+        static void RunInvokes()
+        {
+            foreach (InvokeEntry i in s_Invokes.ToList())
+            {
+                if (!s_Invokes.Contains(i) || i.due > Time.time || i.frame >= Time.frameCount || !i.owner.gameObject.activeInHierarchy) continue;
+                if (i.rate > 0f) i.due += i.rate; else s_Invokes.Remove(i);
+                System.Reflection.MethodInfo m = Messages.Find(i.owner.GetType(), i.method, 0);
+                if (m == null) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
+                else Messages.Invoke(i.owner, m, null);
+            }
+        }
+    }
+}
