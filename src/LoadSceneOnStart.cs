@@ -15,6 +15,8 @@ public class LoadSceneOnStart : MonoBehaviour
 		else
 		{
             Time.timeScale = 1;
+            while (!ApplicationInitialization.IsInitialized) yield return null;
+            UnitySceneManager.LoadUnityScene(sceneName);
 		}
         yield return null;
 	}

@@ -43,7 +43,14 @@ namespace UnityEngine
             Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; s_LevelLoadTime = 0f;
             PlayerPrefs.DeleteAll(); Random.InitState(0); Logged.Clear(); QuitRequested = false;
             Application.platform = RuntimePlatform.Android; Application.targetFrameRate = -1;
+            SceneManagement.SceneManager.Reset(); Physics.Reset(); Resources.s_Assets.Clear();
         }
+
+        /// <summary>Registers the builder that creates a scene's objects, as the scene file would.</summary>
+        public static void RegisterScene(string name, Action builder) { SceneManagement.SceneManager.s_Builders[name] = builder; }
+
+        /// <summary>Registers what Resources.Load returns for a path.</summary>
+        public static void RegisterAsset(string path, Object asset) { Resources.s_Assets[path] = asset; }
 
         /// <summary>Runs one frame of DefaultDeltaTime seconds.</summary>
         public static void Frame() { Frame(DefaultDeltaTime); }
@@ -77,6 +84,7 @@ namespace UnityEngine
                 Time.s_InFixed = true;
                 RunStarts();
                 Broadcast("FixedUpdate");
+                Physics.Simulate(Time.fixedDeltaTime);
                 Resume(c => c.m_Wait is WaitForFixedUpdate);
                 Time.s_InFixed = false;
             }
@@ -88,6 +96,7 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             Resume(c => c.m_Wait is WaitForEndOfFrame);
             RunDestroys();
+            SceneManagement.SceneManager.RunPending();
         }
 
         static void RunStarts()

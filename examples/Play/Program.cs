@@ -1,0 +1,90 @@
+// The start: it does Unity's part. It builds the scenes' objects in code, as the scene files would, runs the
+// frames, and plays as a player would; everything printed is computed by the game's code.
+using System;
+using Hints;
+using ParkingGame.Gameplay;
+using Settings;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+static class Program
+{
+    static void Main()
+    {
+        StandIn.Reset();
+        StandIn.RegisterScene("init", BuildStartUpScene);
+        StandIn.RegisterScene(UnitySceneManager.MenuSceneName, () => new GameObject("Menu"));
+        StandIn.RegisterScene(UnitySceneManager.GameSceneName, BuildGameScene);
+        UnitySceneManager.LoadSceneFinished += name => Console.WriteLine("scene loaded: " + name);
+        ApplicationInitialization.InitializedEvent += () => Console.WriteLine("application initialized");
+        GameManager.InstanceInit += WatchGame;
+
+        SceneManager.LoadScene("init");
+        StandIn.RunUntil(() => UnitySceneManager.CurrentSceneEquals(UnitySceneManager.MenuSceneName), 600);
+
+        // In the menu the player picks the first career level.
+        GameSettings.Instance.levelSettings.GameMode = GameMode.Career;
+        GameSettings.Instance.levelSettings.LevelName = "level01";
+        Console.WriteLine("player picks " + GameSettings.Instance.levelSettings.LevelName);
+        ParkingGame.Levels.LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+        StandIn.RunUntil(() => GameManager.Instance != null && GameManager.Instance.Vehicle != null, 600);
+
+        Drive();
+        StandIn.RunUntil(() => GameManager.Instance.GameState == GameState.EndGameScreen, 1200);
+        Console.WriteLine("elapsed time " + GameManager.Instance.ElapsedTime.ToString("0.00") + " s, next level open: " + GameManager.Instance.NextUnlocked);
+    }
+
+    // The vehicle's engine and pedals join in a later step; until then the player's car rolls at a set speed
+    // towards the parking zone and stops inside it.
+    static void Drive()
+    {
+        Vehicle car = GameManager.Instance.Vehicle;
+        car.Rigidbody.velocity = car.transform.forward * 5f;
+        StandIn.RunUntil(() => car.transform.position.z >= 20f, 1200);
+        car.Rigidbody.velocity = Vector3.zero;
+        Console.WriteLine("player stops at " + car.transform.position);
+    }
+
+    static void WatchGame()
+    {
+        GameManager game = GameManager.Instance;
+        game.LevelPreload += () => Console.WriteLine("level preload");
+        game.LevelLoaded += () => Console.WriteLine("level loaded: " + GameSettings.Instance.levelSettings.LevelName);
+        game.VehicleLoaded += () => Console.WriteLine("vehicle loaded: " + game.Vehicle.name);
+        game.GameStarted += () => Console.WriteLine("game started");
+        game.GameStateChanged += state => Console.WriteLine("game state: " + state);
+        game.EndGameAnimationStarted += () => Console.WriteLine("end-game animation started");
+        game.GameFinished += () => Console.WriteLine("level finished");
+    }
+
+    static void BuildStartUpScene()
+    {
+        var go = new GameObject("StartUp");
+        go.AddComponent<LoadSceneAfterInit>();
+        go.AddComponent<LoadSceneOnStart>();
+    }
+
+    static void BuildGameScene()
+    {
+        new GameObject("GameManager").AddComponent<GameManager>();
+
+        var zone = new GameObject("ParkingZone") { tag = "TruckPlacement" };
+        zone.transform.position = new Vector3(0f, 0f, 22f);
+        var zoneBox = zone.AddComponent<BoxCollider>();
+        zoneBox.size = new Vector3(4f, 2f, 8f);
+        zoneBox.isTrigger = true;
+
+        var hint = new GameObject("HintsTrigger");
+        hint.transform.position = new Vector3(0f, 0f, 8f);
+        hint.AddComponent<HintsTrigger>();
+
+        var car = new GameObject("PlayerCar") { layer = LayerMask.NameToLayer("Vehicle") };
+        car.AddComponent<Rigidbody>();
+        car.AddComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4f);
+        car.AddComponent<Vehicle>();
+
+        var radar = new GameObject("RadarCamera");
+        radar.transform.position = new Vector3(0f, 50f, 0f);
+        radar.AddComponent<MRCameraFollowAfterTarget>();
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The plug-in manager's core: the local parameters shipped with the game, the remote parameters of the
+/// configuration server, readiness once both are in, and analytics events. A parameter that is not set reads
+/// as an empty string, never null.
+/// </summary>
+public class PluginManager : MonoBehaviour
+{
+	static PluginManager instance;
+	Dictionary<string, string> localParameters = new Dictionary<string, string>();
+	Dictionary<string, string> remoteParameters = new Dictionary<string, string>();
+	bool ready;
+
+	public static event Action PluginManagerIsReadyEvent;
+
+	public static bool IsPluginManagerReady
+	{
+		get { return instance != null && instance.ready; }
+	}
+
+	void Awake()
+	{
+		instance = this;
+		TextAsset local = Resources.Load<TextAsset>("PluginManager/localParameters");
+		localParameters = ParseParameters(local != null ? local.text : "");
+		StartCoroutine(FetchRemoteParameters());
+	}
+
+	IEnumerator FetchRemoteParameters()
+	{
+		// The configuration arrives a frame later, as a server's answer would.
+		yield return null;
+		remoteParameters = ParseParameters(RemoteConfiguration.Download());
+		ready = true;
+		if (PluginManagerIsReadyEvent != null)
+		{
+			PluginManagerIsReadyEvent();
+		}
+	}
+
+	/// <summary>
+	/// Parameters are "KEY=VALUE" lines; lines starting with # are comments.
+	/// </summary>
+	static Dictionary<string, string> ParseParameters(string text)
+	{
+		var parameters = new Dictionary<string, string>();
+		foreach (string line in text.Split('\n').Select(l => l.Trim()))
+		{
+			int separator = line.IndexOf('=');
+			if (separator > 0 && !line.StartsWith("#"))
+			{
+				parameters[line.Substring(0, separator).Trim()] = line.Substring(separator + 1).Trim();
+			}
+		}
+		return parameters;
+	}
+
+	static string Lookup(Func<PluginManager, Dictionary<string, string>> parameters, string key)
+	{
+		string value;
+		return instance != null && parameters(instance).TryGetValue(key, out value) ? value : string.Empty;
+	}
+
+	public static string GetLocalParameter(string key)
+	{
+		return Lookup(p => p.localParameters, key);
+	}
+
+	public static string GetRemoteParameter(string key)
+	{
+		return Lookup(p => p.remoteParameters, key);
+	}
+
+	/// <summary>
+	/// The remote value where the server sets one, otherwise the local one.
+	/// </summary>
+	public static string GetParameter(string key)
+	{
+		string remote = GetRemoteParameter(key);
+		return remote != string.Empty ? remote : GetLocalParameter(key);
+	}
+
+	/// <summary>
+	/// The analytics service is not rebuilt: its events are written to the log.
+	/// </summary>
+	public static void LogEvent(string eventName, Dictionary<string, string> parameters)
+	{
+		Debug.Log("Analytics event " + eventName + " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value).ToArray()));
+	}
+}

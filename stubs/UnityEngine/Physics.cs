@@ -1,0 +1,173 @@
+// Stand-in for the Unity engine's physics (UnityEngine), plain: colliders in world space from their transforms,
+// rigidbodies moved by their velocity each fixed step, and trigger and collision messages for pairs that begin,
+// go on or stop overlapping. No solver: bodies pass through each other.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float mass { get; set; } = 1f;
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public bool useGravity { get; set; } = true;
+        public bool isKinematic { get; set; }
+        public Vector3 centerOfMass { get; set; }
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+        public void MovePosition(Vector3 p) { transform.position = p; }
+        public void MoveRotation(Quaternion r) { transform.rotation = r; }
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (isKinematic) return;
+            switch (mode)
+            {
+                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
+                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
+                case ForceMode.Impulse: velocity += force / mass; break;
+                default: velocity += force; break;
+            }
+        }
+        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+        public void WakeUp() { }
+    }
+
+    public abstract class Collider : Component
+    {
+        bool m_Enabled = true;
+        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+        public bool isTrigger { get; set; }
+        public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
+        public abstract Bounds bounds { get; }
+        internal bool Live { get { return m_Enabled && !m_Destroyed && gameObject.activeInHierarchy; } }
+        internal virtual bool Overlaps(Collider other) { return bounds.Intersects(other.bounds); }
+        public Vector3 ClosestPoint(Vector3 p) { return bounds.ClosestPoint(p); }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        // The world box's corners, enclosed by an axis-aligned box.
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 e = size * 0.5f;
+                var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
+                return b;
+            }
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        internal float WorldRadius
+        {
+            get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); }
+        }
+        public override Bounds bounds { get { float r = WorldRadius * 2f; return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r)); } }
+        internal override bool Overlaps(Collider other)
+        {
+            Vector3 c = transform.TransformPoint(center);
+            if (other is SphereCollider s) return (s.transform.TransformPoint(s.center) - c).sqrMagnitude <= Mathf.Pow(WorldRadius + s.WorldRadius, 2f);
+            return other.bounds.SqrDistance(c) <= WorldRadius * WorldRadius;
+        }
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Collider thisCollider { get; internal set; }
+        public Collider otherCollider { get; internal set; }
+    }
+
+    public class Collision
+    {
+        public Collider collider { get; internal set; }
+        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
+        public GameObject gameObject { get { return collider.gameObject; } }
+        public Transform transform { get { return collider.transform; } }
+        public Vector3 relativeVelocity { get; internal set; }
+        public ContactPoint[] contacts { get; internal set; }
+    }
+
+    public static class Physics
+    {
+        static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        internal static List<Collider> LiveColliders() { return StandIn.FindAll(typeof(Collider)).Cast<Collider>().Where(c => c.Live).ToList(); }
+
+        // One fixed step: move the bodies, then send the contact messages.
+        internal static void Simulate(float dt)
+        {
+            foreach (Rigidbody rb in StandIn.FindAll(typeof(Rigidbody)).Cast<Rigidbody>().ToList())
+            {
+                if (rb.isKinematic) continue;
+                if (rb.drag > 0f) rb.velocity *= Mathf.Clamp01(1f - rb.drag * dt);
+                rb.transform.position += rb.velocity * dt;
+                if (rb.angularVelocity.sqrMagnitude > 0f)
+                    rb.transform.rotation = Quaternion.AngleAxis(rb.angularVelocity.magnitude * dt * Mathf.Rad2Deg, rb.angularVelocity) * rb.transform.rotation;
+            }
+            List<Collider> all = LiveColliders();
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < all.Count; i++)
+                for (int j = i + 1; j < all.Count; j++)
+                {
+                    Collider a = all[i], b = all[j];
+                    Rigidbody ra = a.attachedRigidbody, rbB = b.attachedRigidbody;
+                    if (ra == null && rbB == null || ra != null && ra == rbB) continue;
+                    if (a.Overlaps(b)) now.Add((a, b));
+                }
+            foreach (var p in now) Send(p.Item1, p.Item2, s_Touching.Contains(p) ? "Stay" : "Enter");
+            foreach (var p in s_Touching.Where(p => !now.Contains(p)).ToList())
+                if (p.Item1 && p.Item2) Send(p.Item1, p.Item2, "Exit");
+            s_Touching.Clear();
+            s_Touching.UnionWith(now);
+        }
+
+        static void Send(Collider a, Collider b, string phase)
+        {
+            bool trigger = a.isTrigger || b.isTrigger;
+            foreach (var (self, other) in new[] { (a, b), (b, a) })
+            {
+                if (!self || !other) continue;
+                object arg = trigger ? (object)other : MakeCollision(self, other);
+                var targets = new List<GameObject> { self.gameObject };
+                Rigidbody body = self.attachedRigidbody;
+                if (body != null && body.gameObject != self.gameObject) targets.Add(body.gameObject);
+                foreach (GameObject g in targets)
+                    foreach (Component c in g.m_Components.ToList())
+                        if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed && (phase != "Stay" || mb.m_LiveEnabled))
+                            Messages.Call(c, (trigger ? "OnTrigger" : "OnCollision") + phase, arg);
+            }
+        }
+
+        static Collision MakeCollision(Collider self, Collider other)
+        {
+            Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
+            Vector3 rel = (rs != null ? rs.velocity : Vector3.zero) - (ro != null ? ro.velocity : Vector3.zero);
+            Vector3 point = other.ClosestPoint(self.bounds.center);
+            Vector3 normal = (self.bounds.center - point).normalized;
+            return new Collision
+            {
+                collider = other, relativeVelocity = rel,
+                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
+            };
+        }
+
+        internal static void Reset() { s_Touching.Clear(); }
+    }
+}
