@@ -483,9 +483,8 @@ public class PMNewResourceManager : MonoBehaviour
 
     private IEnumerator LoadTextureFromFile(string tag)
     {
-        // The dictionary is indexed before the ContainsKey check below, so a tag deleted before
-        // this runs throws here.
-        string path = GetCorrectResourcesPath(resourcesPath + resourcesInfo.resources [tag].path);
+        // A tag deleted before this runs has no path, and fails below.
+        string path = resourcesInfo.resources.ContainsKey(tag) ? GetCorrectResourcesPath(resourcesPath + resourcesInfo.resources [tag].path) : null;
         if (PM.Utils.PMLogger.DEBUG)
             PMLogger.Log ("file://" + path, this);
 
@@ -611,7 +610,7 @@ public class PMNewResourceManager : MonoBehaviour
 
             if (loadedResources.ContainsKey (res.tag)) 
             {
-                loadedResourcesSemafor [res.tag] = loadedResourcesSemafor [res.tag] + 1;
+                // DownloadResource has already counted this load.
                 OnResourceLoaded (loadedResources [res.tag], res.tag);
             }
             else 

@@ -23,12 +23,43 @@ public class PluginManager : MonoBehaviour
 		get { return instance != null && instance.ready; }
 	}
 
+	public static event Action<string[]> CheckAppsInstalledEvent;
+
 	void Awake()
 	{
 		instance = this;
 		TextAsset local = Resources.Load<TextAsset>("PluginManager/localParameters");
 		localParameters = ParseParameters(local != null ? local.text : "");
 		StartCoroutine(FetchRemoteParameters());
+		new GameObject("PMFPS").AddComponent<PMFPS>().Initialize(transform);
+		StartProviders();
+	}
+
+	/// <summary>
+	/// Starts the ad providers listed in Resources/PluginManager/providers, a line each: tag, provider name,
+	/// class name and keys (comma separated, or -).
+	/// </summary>
+	void StartProviders()
+	{
+		TextAsset list = Resources.Load<TextAsset>("PluginManager/providers");
+		foreach (string line in (list != null ? list.text : "").Split('\n'))
+		{
+			string[] fields = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			if (fields.Length < 4 || fields[0].StartsWith("#"))
+			{
+				continue;
+			}
+			var provider = new PMProvider { tag = fields[0], providerName = fields[1], className = fields[2], keys = fields[3] == "-" ? new string[0] : fields[3].Split(',') };
+			Type type = provider.HaveAllFields() ? Type.GetType(provider.className) : null;
+			if (type == null || !typeof(IProvider).IsAssignableFrom(type))
+			{
+				Debug.LogWarning("Provider " + provider.tag + " has no class " + provider.className);
+				continue;
+			}
+			GameObject providerObject = new GameObject(provider.providerName);
+			((IProvider)providerObject.AddComponent(type)).Initialize(transform, provider.keys);
+			providerObject.SendMessage("InitializeOnStart", transform, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 
 	IEnumerator FetchRemoteParameters()
@@ -41,6 +72,7 @@ public class PluginManager : MonoBehaviour
 		{
 			PluginManagerIsReadyEvent();
 		}
+		PluginAgents.PlatformPluginManager.OnConfigurationWasChanged();
 	}
 
 	/// <summary>
@@ -83,6 +115,40 @@ public class PluginManager : MonoBehaviour
 	{
 		string remote = GetRemoteParameter(key);
 		return remote != string.Empty ? remote : GetLocalParameter(key);
+	}
+
+	public static bool AppIsInstalled(string appId)
+	{
+		return NativeDevice.InstalledApps.Contains(appId);
+	}
+
+	/// <summary>
+	/// Answers through CheckAppsInstalledEvent with those of the apps that are installed.
+	/// </summary>
+	public static void CheckThatAppsAreInstalled(string[] appIds)
+	{
+		if (CheckAppsInstalledEvent != null)
+		{
+			CheckAppsInstalledEvent(appIds.Where(AppIsInstalled).ToArray());
+		}
+	}
+
+	public static void DisplayAppInStore(string appId, string campaign, string ownAppId)
+	{
+		NativeDevice.OpenStorePage(appId, campaign, ownAppId);
+	}
+
+	/// <summary>
+	/// Reserves a square screen place, centred at x and y, for an interactive icon.
+	/// </summary>
+	public static void RegisterInteractiveIconPlace(int x, int y, float size)
+	{
+		NativeDevice.IconPlaces.Add(new Vector3(x, y, size));
+	}
+
+	public static void UnregisterInteractiveIconPlace(int x, int y, float size)
+	{
+		NativeDevice.IconPlaces.RemoveAll(place => place.x == x && place.y == y);
 	}
 
 	/// <summary>

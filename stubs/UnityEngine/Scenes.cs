@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's scene management (UnityEngine.SceneManagement) and Resources: a scene is a
 // builder registered with StandIn that creates its objects in code; Resources.Load returns a registered asset or
-// reads Resources/<path>.* beside the program.
+// reads Resources/<path>.* beside the program: a TextAsset for text, a Texture2D for images.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -97,6 +97,10 @@ namespace UnityEngine
             {
                 case ".txt": case ".xml": case ".json": case ".bytes": case ".csv":
                     asset = new TextAsset(File.ReadAllBytes(file));
+                    break;
+                case ".png": case ".jpg":
+                    var texture = new Texture2D(2, 2);
+                    if (texture.LoadImage(File.ReadAllBytes(file))) asset = texture;
                     break;
             }
             if (asset == null || !systemTypeInstance.IsInstanceOfType(asset)) return null;

@@ -44,7 +44,33 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll(); Random.InitState(0); Logged.Clear(); QuitRequested = false;
             Application.platform = RuntimePlatform.Android; Application.targetFrameRate = -1;
             SceneManagement.SceneManager.Reset(); Physics.Reset(); Resources.s_Assets.Clear();
+            SetScreen(1280, 720); GuiDrawn.Clear(); s_Click = null; GUI.skin = null;
         }
+
+        /// <summary>What GUI drew in the last frame's OnGUI: the kind (Box, Label, Button), rectangle and text.</summary>
+        public static readonly List<(string kind, Rect rect, string text)> GuiDrawn = new List<(string, Rect, string)>();
+        static Vector2? s_Click;
+
+        /// <summary>Clicks at a GUI position (origin top left); the GUI.Button under it returns true next frame.</summary>
+        public static void Click(float x, float y) { s_Click = new Vector2(x, y); }
+
+        /// <summary>Clicks the middle of the button with this text drawn in the last frame; false when none was drawn.</summary>
+        public static bool ClickButton(string text)
+        {
+            foreach (var d in GuiDrawn)
+                if (d.kind == "Button" && d.text == text) { Click(d.rect.center.x, d.rect.center.y); return true; }
+            return false;
+        }
+
+        internal static void Drawn(string kind, Rect rect, string text) { GuiDrawn.Add((kind, rect, text)); }
+        internal static bool TakeClick(Rect rect)
+        {
+            if (s_Click == null || !rect.Contains(s_Click.Value)) return false;
+            s_Click = null;
+            return true;
+        }
+
+        public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
         /// <summary>Registers the builder that creates a scene's objects, as the scene file would.</summary>
         public static void RegisterScene(string name, Action builder) { SceneManagement.SceneManager.s_Builders[name] = builder; }
@@ -94,6 +120,9 @@ namespace UnityEngine
             RunInvokes();
             Resume(ReadyInUpdate);
             Broadcast("LateUpdate");
+            GuiDrawn.Clear();
+            Broadcast("OnGUI");
+            s_Click = null;
             Resume(c => c.m_Wait is WaitForEndOfFrame);
             RunDestroys();
             SceneManagement.SceneManager.RunPending();

@@ -13,8 +13,22 @@ namespace Game.Tests
         {
             StandIn.Reset();
             StandIn.LogToConsole = false;
+            NativeDevice.InstalledApps.Clear();
+            NativeDevice.IconPlaces.Clear();
         }
 
-        public void Dispose() { StandIn.Reset(); }
+        public virtual void Dispose() { StandIn.Reset(); }
+
+        // Runs frames while real time passes, for what waits on the network.
+        protected static bool WaitFor(Func<bool> condition, int milliseconds = 5000)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && clock.ElapsedMilliseconds < milliseconds)
+            {
+                StandIn.Frame();
+                System.Threading.Thread.Sleep(5);
+            }
+            return condition();
+        }
     }
 }

@@ -1,0 +1,10 @@
+namespace IAP
+{
+	/// <summary>
+	/// Items a pack gives.
+	/// </summary>
+	public enum GameItemID
+	{
+		Coins
+	}
+}
