@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Starts, once for the whole run, the services the game needs before its menu: the plug-in manager. When they
+/// Starts, once for the whole run, the services the game needs before its menu: the plug-in manager and
+/// the device's performance class. When they
 /// are ready it sets IsInitialized and raises InitializedEvent.
 /// </summary>
 public class ApplicationInitialization : MonoBehaviour
@@ -37,19 +38,21 @@ public class ApplicationInitialization : MonoBehaviour
 			DontDestroyOnLoad(pluginManager);
 			pluginManager.AddComponent<PluginManager>();
 		}
-		if (PluginManager.IsPluginManagerReady)
+		// The device's performance class is settled once the plug-in manager is ready.
+		Performance.DevicePerformance performance = Performance.DevicePerformance.Instance;
+		if (performance.IsInitialized)
 		{
 			Initialized();
 		}
 		else
 		{
-			PluginManager.PluginManagerIsReadyEvent += Initialized;
+			performance.PerformanceInitialized += Initialized;
 		}
 	}
 
 	void Initialized()
 	{
-		PluginManager.PluginManagerIsReadyEvent -= Initialized;
+		Performance.DevicePerformance.Instance.PerformanceInitialized -= Initialized;
 		initialized = true;
 		if (InitializedEvent != null)
 		{

@@ -24,6 +24,39 @@ namespace ParkingGame
 		}
 
 		/// <summary>
+		/// Whether the device has less memory than the given megabytes.
+		/// </summary>
+		public static bool IsLoMemory(int megabytes)
+		{
+			return SystemInfo.systemMemorySize < megabytes;
+		}
+
+		/// <summary>
+		/// Gives a Standard-shader material the render queue of its rendering mode (opaque, cutout, fade,
+		/// transparent), as the shader's own editor does.
+		/// </summary>
+		public static void setBackStandardShaderRenderQueue(Material material)
+		{
+			if (material.HasProperty("_Mode") && material.shader.name.StartsWith("Standard"))
+			{
+				int mode = (int)material.GetFloat("_Mode");
+				material.renderQueue = mode == 0 ? -1 : mode == 1 ? 2450 : 3000;
+			}
+		}
+
+		public static void DrawBounds(Bounds bounds, Color color)
+		{
+			Vector3 min = bounds.min, max = bounds.max;
+			for (int i = 0; i < 4; i++)
+			{
+				Vector3 a = new Vector3((i & 1) == 0 ? min.x : max.x, min.y, (i & 2) == 0 ? min.z : max.z);
+				Debug.DrawLine(a, new Vector3(a.x, max.y, a.z), color);
+				Debug.DrawLine(a, new Vector3((i & 1) == 0 ? max.x : min.x, min.y, a.z), color);
+				Debug.DrawLine(new Vector3(a.x, max.y, a.z), new Vector3(a.x, max.y, (i & 2) == 0 ? max.z : min.z), color);
+			}
+		}
+
+		/// <summary>
 		/// Puts the object and everything below it on the layer.
 		/// </summary>
 		public static void MoveToLayer(Transform root, int layer)

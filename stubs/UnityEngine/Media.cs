@@ -84,7 +84,10 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            m_Task = url.StartsWith("file://") ? Task.Run(() => File.ReadAllBytes(url.Substring(7))) : s_Client.GetByteArrayAsync(url);
+            if (!url.StartsWith("file://")) { m_Task = s_Client.GetByteArrayAsync(url); return; }
+            // A local file is there at once, which keeps runs repeatable.
+            try { m_Task = Task.FromResult(File.ReadAllBytes(url.Substring(7))); }
+            catch (Exception e) { m_Task = Task.FromException<byte[]>(e); }
         }
 
         public override bool keepWaiting { get { return !isDone; } }

@@ -254,9 +254,32 @@ namespace UnityEngine
                     if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
+            FillSerializedDefaults(c, 0);
             m_Components.Add(c);
             if (m_Live) c.Activate();
             return c;
+        }
+
+        // As Unity's serializer does, a new script's serialized strings, arrays, lists and serializable
+        // classes start empty rather than null.
+        internal static void FillSerializedDefaults(object target, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(target) != null || f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsSerializable && !ft.IsGenericType && ft.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object value = Activator.CreateInstance(ft);
+                        f.SetValue(target, value);
+                        FillSerializedDefaults(value, depth + 1);
+                    }
+                }
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

@@ -45,6 +45,8 @@ namespace UnityEngine
             Application.platform = RuntimePlatform.Android; Application.targetFrameRate = -1;
             SceneManagement.SceneManager.Reset(); Physics.Reset(); Resources.s_Assets.Clear();
             SetScreen(1280, 720); GuiDrawn.Clear(); s_Click = null; GUI.skin = null;
+            QualitySettings.Reset(); RenderSettings.Reset(); SetDevice("PC", 4096, "OpenGL ES 3.0");
+            Camera.onPreRender = Camera.onPostRender = null;
         }
 
         /// <summary>What GUI drew in the last frame's OnGUI: the kind (Box, Label, Button), rectangle and text.</summary>
@@ -71,6 +73,12 @@ namespace UnityEngine
         }
 
         public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
+
+        /// <summary>Sets what SystemInfo reports: the device model, its memory in MB and its graphics API.</summary>
+        public static void SetDevice(string model, int memoryMB, string graphicsDeviceVersion)
+        {
+            SystemInfo.deviceModel = model; SystemInfo.systemMemorySize = memoryMB; SystemInfo.graphicsDeviceVersion = graphicsDeviceVersion;
+        }
 
         /// <summary>Registers the builder that creates a scene's objects, as the scene file would.</summary>
         public static void RegisterScene(string name, Action builder) { SceneManagement.SceneManager.s_Builders[name] = builder; }

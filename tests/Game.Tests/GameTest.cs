@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +18,13 @@ namespace Game.Tests
             NativeDevice.IconPlaces.Clear();
         }
 
-        public virtual void Dispose() { StandIn.Reset(); }
+        // A script's exception is logged, as Unity does; a test fails on one all the same.
+        public virtual void Dispose()
+        {
+            var exceptions = StandIn.Logged.Where(l => l.Key == LogType.Exception).Select(l => l.Value).ToList();
+            StandIn.Reset();
+            Assert.Empty(exceptions);
+        }
 
         // Runs frames while real time passes, for what waits on the network.
         protected static bool WaitFor(Func<bool> condition, int milliseconds = 5000)
