@@ -2,9 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Starts, once for the whole run, the services the game needs before its menu: the plug-in manager and
-/// the device's performance class. When they
-/// are ready it sets IsInitialized and raises InitializedEvent.
+/// Starts, once for the whole run, the services the game needs before its menu: the plug-in manager, the
+/// device's performance class and the input devices. When they are ready it sets IsInitialized and raises
+/// InitializedEvent.
 /// </summary>
 public class ApplicationInitialization : MonoBehaviour
 {
@@ -38,6 +38,7 @@ public class ApplicationInitialization : MonoBehaviour
 			DontDestroyOnLoad(pluginManager);
 			pluginManager.AddComponent<PluginManager>();
 		}
+		Debug.Log(InputManagement.InputManager.ConnectedDevices.Count + " input devices connected");
 		// The device's performance class is settled once the plug-in manager is ready.
 		Performance.DevicePerformance performance = Performance.DevicePerformance.Instance;
 		if (performance.IsInitialized)

@@ -63,6 +63,9 @@ namespace InputManagement
         {
             settings = InputManagerSettings.LoadSettings();
             AddCustomProfiles();
+            foreach (InControl.InputDevice device in InControl.InputManager.Devices) OnDeviceConnected(new PluginInputDevice(device, settings));
+            InControl.InputManager.OnDeviceAttached += device => OnDeviceConnected(new PluginInputDevice(device, settings));
+            InControl.InputManager.OnDeviceDetached += device => OnDeviceDisconnected(connectedDevices.Find(d => ((PluginInputDevice)d).Device == device));
             SetActiveDevice();
             InputManagerBinding.Bind();
         }
@@ -97,6 +100,7 @@ namespace InputManagement
 
         private void AddCustomProfile(string profileClassName)
         {
+            InControl.InputManager.AttachCustomProfile(profileClassName);
         }
 
         public static void SetProfileState(ProfileState profileState)
@@ -121,6 +125,8 @@ namespace InputManagement
 
         private void OnDeviceConnected(IInputDevice inputDevice)
         {
+            connectedDevices.Add(inputDevice);
+            inputDevice.SetProfileState(profileState);
             if (DeviceConnected != null)
                 DeviceConnected(inputDevice);
         }
@@ -129,6 +135,7 @@ namespace InputManagement
 
         private void OnDeviceDisconnected(IInputDevice inputDevice)
         {
+            connectedDevices.Remove(inputDevice);
             if (DeviceDisconnected != null)
                 DeviceDisconnected(inputDevice);
         }

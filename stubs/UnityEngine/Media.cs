@@ -126,6 +126,36 @@ namespace UnityEngine
 
     public class GUISkin : ScriptableObject { }
 
+    public sealed class GUILayoutOption
+    {
+        internal readonly bool m_Width;
+        internal readonly float m_Value;
+        internal GUILayoutOption(bool width, float value) { m_Width = width; m_Value = value; }
+    }
+
+    // Controls stacked top down from the screen's top left corner, 100 by 20 pixels unless sized.
+    public static class GUILayout
+    {
+        static float s_Y;
+        static int s_Frame = -1;
+
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption(true, width); }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(false, height); }
+
+        static Rect Next(GUILayoutOption[] options)
+        {
+            if (s_Frame != Time.frameCount) { s_Frame = Time.frameCount; s_Y = 0f; }
+            float w = 100f, h = 20f;
+            foreach (GUILayoutOption o in options) { if (o.m_Width) w = o.m_Value; else h = o.m_Value; }
+            var r = new Rect(0f, s_Y, w, h);
+            s_Y += h;
+            return r;
+        }
+
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(Next(options), text); }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(Next(options), text); }
+    }
+
     public static class GUI
     {
         public static GUISkin skin { get; set; }

@@ -48,6 +48,23 @@ namespace UnityEngine
         public abstract Bounds bounds { get; }
         internal bool Live { get { return m_Enabled && !m_Destroyed && gameObject.activeInHierarchy; } }
         internal virtual bool Overlaps(Collider other) { return bounds.Intersects(other.bounds); }
+        // Where the ray enters the collider's box (slab test); a ray starting inside hits at 0.
+        internal virtual bool IntersectRay(Ray ray, out float distance)
+        {
+            Bounds b = bounds;
+            float near = 0f, far = float.MaxValue;
+            distance = 0f;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i], min = b.min[i], max = b.max[i];
+                if (Mathf.Abs(d) < 1E-8f) { if (o < min || o > max) return false; continue; }
+                float t1 = (min - o) / d, t2 = (max - o) / d;
+                near = Mathf.Max(near, Mathf.Min(t1, t2)); far = Mathf.Min(far, Mathf.Max(t1, t2));
+                if (near > far) return false;
+            }
+            distance = near;
+            return true;
+        }
         public Vector3 ClosestPoint(Vector3 p) { return bounds.ClosestPoint(p); }
     }
 
@@ -78,6 +95,13 @@ namespace UnityEngine
             get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); }
         }
         public override Bounds bounds { get { float r = WorldRadius * 2f; return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r)); } }
+        internal override bool IntersectRay(Ray ray, out float distance)
+        {
+            Vector3 oc = ray.origin - transform.TransformPoint(center);
+            float r = WorldRadius, b = Vector3.Dot(oc, ray.direction), c = oc.sqrMagnitude - r * r, disc = b * b - c;
+            distance = disc < 0f ? 0f : Mathf.Max(0f, -b - Mathf.Sqrt(disc));
+            return disc >= 0f && -b + Mathf.Sqrt(disc) >= 0f;
+        }
         internal override bool Overlaps(Collider other)
         {
             Vector3 c = transform.TransformPoint(center);
@@ -104,8 +128,55 @@ namespace UnityEngine
         public ContactPoint[] contacts { get; internal set; }
     }
 
+    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public float distance { get; internal set; }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+    }
+
     public static class Physics
     {
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
+        {
+            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask, query);
+            hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
+            return hits.Length > 0;
+        }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+        }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(new Ray(origin, direction), out RaycastHit hit, maxDistance, layerMask);
+        }
+
+        /// <summary>Every collider the ray crosses within maxDistance, nearest first.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in LiveColliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && query == QueryTriggerInteraction.Ignore) continue;
+                if (c.IntersectRay(ray, out float distance) && distance <= maxDistance)
+                {
+                    Vector3 point = ray.GetPoint(distance);
+                    hits.Add(new RaycastHit { collider = c, point = point, distance = distance, normal = (point - c.bounds.center).normalized });
+                }
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
+
         static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
         internal static List<Collider> LiveColliders() { return StandIn.FindAll(typeof(Collider)).Cast<Collider>().Where(c => c.Live).ToList(); }

@@ -250,6 +250,7 @@ namespace UnityEngine
         public static string version { get { return "1.0"; } }
         public static string unityVersion { get { return "5.6.0f3"; } }
         public static int targetFrameRate { get; set; } = -1;
+        public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string persistentDataPath
         {
             get

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's scene management (UnityEngine.SceneManagement) and Resources: a scene is a
 // builder registered with StandIn that creates its objects in code; Resources.Load returns a registered asset or
-// reads Resources/<path>.* beside the program: a TextAsset for text, a Texture2D for images.
+// reads Resources/<path>.* beside the program: a TextAsset for text, a Texture2D for
+// images, a ScriptableObject subclass filled from .json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -93,7 +94,14 @@ namespace UnityEngine
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
             if (file == null) return null;
             Object asset = null;
-            switch (Path.GetExtension(file).ToLowerInvariant())
+            string extension = Path.GetExtension(file).ToLowerInvariant();
+            if (extension == ".json" && typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance) && !systemTypeInstance.IsAbstract)
+            {
+                var so = ScriptableObject.CreateInstance(systemTypeInstance);
+                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+                asset = so;
+            }
+            else switch (extension)
             {
                 case ".txt": case ".xml": case ".json": case ".bytes": case ".csv":
                     asset = new TextAsset(File.ReadAllBytes(file));
@@ -108,5 +116,56 @@ namespace UnityEngine
             return asset;
         }
         public static void UnloadAsset(Object assetToUnload) { }
+    }
+}
+
+namespace UnityEngine
+{
+    // Fills an object's public and [SerializeField] fields from JSON, as Unity's JsonUtility does.
+    public static class JsonUtility
+    {
+        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
+        public static object FromJson(string json, Type type)
+        {
+            object o = Activator.CreateInstance(type, true);
+            FromJsonOverwrite(json, o);
+            return o;
+        }
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            using (var doc = System.Text.Json.JsonDocument.Parse(json)) Fill(objectToOverwrite, doc.RootElement);
+        }
+
+        static void Fill(object target, System.Text.Json.JsonElement json)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && json.TryGetProperty(f.Name, out var value))
+                        f.SetValue(target, Convert(value, f.FieldType));
+        }
+
+        static object Convert(System.Text.Json.JsonElement v, Type type)
+        {
+            if (type == typeof(string)) return v.GetString();
+            if (type == typeof(bool)) return v.GetBoolean();
+            if (type.IsEnum) return v.ValueKind == System.Text.Json.JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt32());
+            if (type.IsPrimitive) return System.Convert.ChangeType(v.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
+            if (type.IsArray)
+            {
+                Array a = Array.CreateInstance(type.GetElementType(), v.GetArrayLength());
+                int i = 0;
+                foreach (var e in v.EnumerateArray()) a.SetValue(Convert(e, type.GetElementType()), i++);
+                return a;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (System.Collections.IList)Activator.CreateInstance(type);
+                foreach (var e in v.EnumerateArray()) list.Add(Convert(e, type.GetGenericArguments()[0]));
+                return list;
+            }
+            object o = Activator.CreateInstance(type, true);
+            Fill(o, v);
+            return o;
+        }
     }
 }

@@ -47,6 +47,7 @@ namespace UnityEngine
             SetScreen(1280, 720); GuiDrawn.Clear(); s_Click = null; GUI.skin = null;
             QualitySettings.Reset(); RenderSettings.Reset(); SetDevice("PC", 4096, "OpenGL ES 3.0");
             Camera.onPreRender = Camera.onPostRender = null;
+            Input.s_Touches.Clear(); AudioListener.volume = 1f; Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
 
         /// <summary>What GUI drew in the last frame's OnGUI: the kind (Box, Label, Button), rectangle and text.</summary>
@@ -71,6 +72,24 @@ namespace UnityEngine
             s_Click = null;
             return true;
         }
+
+        /// <summary>A finger touches the screen at a position (origin bottom left, in pixels).</summary>
+        public static void TouchDown(int fingerId, Vector2 position) { Input.Set(fingerId, position, TouchPhase.Began); }
+        public static void TouchMove(int fingerId, Vector2 position) { Input.Set(fingerId, position, TouchPhase.Moved); }
+        public static void TouchUp(int fingerId) { Input.Set(fingerId, Input.s_Touches.First(t => t.fingerId == fingerId).position, TouchPhase.Ended); }
+        public static void TouchCancel(int fingerId) { Input.Set(fingerId, Input.s_Touches.First(t => t.fingerId == fingerId).position, TouchPhase.Canceled); }
+
+        /// <summary>The application is sent to the background (true) or comes back (false): OnApplicationPause is sent.</summary>
+        public static void PauseApplication(bool paused) { BroadcastAwake("OnApplicationPause", paused); }
+
+        /// <summary>Sends a message to every awoken, live script of active objects, enabled or not.</summary>
+        static void BroadcastAwake(string message, params object[] args)
+        {
+            foreach (Component c in s_Tracked.ToList())
+                if (c.m_Awoken && !c.m_Destroyed && c.gameObject.activeInHierarchy) Messages.Call(c, message, args);
+        }
+
+        public static NetworkReachability Reachability { get { return Application.internetReachability; } set { Application.internetReachability = value; } }
 
         public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
@@ -132,6 +151,7 @@ namespace UnityEngine
             Broadcast("OnGUI");
             s_Click = null;
             Resume(c => c.m_Wait is WaitForEndOfFrame);
+            Input.EndFrame();
             RunDestroys();
             SceneManagement.SceneManager.RunPending();
         }

@@ -1,0 +1,10 @@
+namespace ParkingGame.Gameplay.GameCenter
+{
+	/// <summary>Where the player stands with a level.</summary>
+	public enum GameLevelState
+	{
+		Locked,
+		Unlocked,
+		Completed
+	}
+}
