@@ -13,20 +13,19 @@ static class Program
     {
         StandIn.Reset();
         StandIn.RegisterScene("init", BuildStartUpScene);
-        StandIn.RegisterScene(UnitySceneManager.MenuSceneName, () => new GameObject("Menu"));
+        StandIn.RegisterScene(UnitySceneManager.MenuSceneName, BuildMenuScene);
         StandIn.RegisterScene(UnitySceneManager.GameSceneName, BuildGameScene);
         UnitySceneManager.LoadSceneFinished += name => Console.WriteLine("scene loaded: " + name);
+        MenuManager.Instance.MenuOpen += menu => Console.WriteLine("menu opens: " + menu.name);
         ApplicationInitialization.InitializedEvent += () => Console.WriteLine("application initialized");
         GameManager.InstanceInit += WatchGame;
 
         SceneManager.LoadScene("init");
         StandIn.RunUntil(() => UnitySceneManager.CurrentSceneEquals(UnitySceneManager.MenuSceneName), 600);
 
-        // In the menu the player picks the first career level.
-        GameSettings.Instance.levelSettings.GameMode = GameMode.Career;
-        GameSettings.Instance.levelSettings.LevelName = "level01";
-        Console.WriteLine("player picks " + GameSettings.Instance.levelSettings.LevelName);
-        ParkingGame.Levels.LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
+        // In the menu the player taps Play, which loads the chosen level (the first career level).
+        Console.WriteLine("player taps Play for " + GameSettings.Instance.levelSettings.LevelName);
+        Tap(GameObject.Find("Play"));
         StandIn.RunUntil(() => GameManager.Instance != null && GameManager.Instance.Vehicle != null, 600);
 
         Drive();
@@ -62,6 +61,33 @@ static class Program
         var go = new GameObject("StartUp");
         go.AddComponent<LoadSceneAfterInit>();
         go.AddComponent<LoadSceneOnStart>();
+    }
+
+    // A finger taps the object through the GUI camera: down in one frame, up in the next.
+    static void Tap(GameObject target)
+    {
+        Vector3 screen = DragObserver.Instance.Cam.WorldToScreenPoint(target.transform.position);
+        StandIn.TouchDown(0, screen);
+        StandIn.Frame();
+        StandIn.TouchUp(0);
+        StandIn.Frame();
+    }
+
+    static void BuildMenuScene()
+    {
+        var gui = new GameObject("GUICamera");
+        gui.transform.position = new Vector3(0f, 0f, -10f);
+        gui.AddComponent<Camera>().orthographic = true;
+        gui.AddComponent<DragObserver>();
+        new GameObject("Loading").AddComponent<MenuWindow>();
+        new GameObject("CloseLoading").AddComponent<CloseMenuAtStart>().menuName = "Loading";
+        var play = new GameObject("Play");
+        play.SetActive(false);
+        play.AddComponent<BoxCollider>().size = new Vector3(3f, 1f, 0.1f);
+        play.AddComponent<ObserverCollider>();
+        play.AddComponent<Button>();
+        play.AddComponent<LoadLevelCommand>().levelName = UnitySceneManager.GameSceneName;
+        play.SetActive(true);
     }
 
     static void BuildGameScene()

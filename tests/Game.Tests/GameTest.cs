@@ -16,6 +16,12 @@ namespace Game.Tests
             StandIn.LogToConsole = false;
             NativeDevice.InstalledApps.Clear();
             NativeDevice.IconPlaces.Clear();
+            BillingService.ClearForTest();
+            InControl.InputManager.Devices.Clear();
+            // The game's plain singletons live as long as the program; every test starts a new program.
+            foreach (Type t in new[] { typeof(InputManagement.InputManager), typeof(AndroidTools.AndroidQualityChangeManager), typeof(IAP.StoreManager),
+                typeof(Settings.GameSettings), typeof(ParkingGame.Scoring.LevelScoreDataManager), typeof(Garage.GarageConfigDataManager) })
+                t.GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         // A script's exception is logged, as Unity does; a test fails on one all the same.
