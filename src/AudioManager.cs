@@ -2,8 +2,8 @@ using ParkingGame.Gameplay;
 using UnityEngine;
 
 /// <summary>
-/// The game's sound: paused while the level is paused, and given back (the listener's volume restored) when
-/// play resumes.
+/// The game's sound: sounds played on request, paused while the level is paused, and given back (the
+/// listener's volume restored) when play resumes.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
@@ -18,6 +18,19 @@ public class AudioManager : MonoBehaviour
 				instance = FindObjectOfType<AudioManager>() ?? new GameObject("AudioManager").AddComponent<AudioManager>();
 			}
 			return instance;
+		}
+	}
+
+	/// <summary>The clips of the game's sounds, in the order of Sound.</summary>
+	public AudioClip[] sounds = new AudioClip[0];
+
+	/// <summary>Plays the sound once, unless the game's sound is paused.</summary>
+	public void Play(Sound sound)
+	{
+		AudioSource source = GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>();
+		if (!Pause && (int)sound < sounds.Length)
+		{
+			source.PlayOneShot(sounds[(int)sound]);
 		}
 	}
 

@@ -1,4 +1,3 @@
-using ParkingGame.Menu;
 using UnityEngine;
 
 /// <summary>

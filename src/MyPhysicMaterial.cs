@@ -1,5 +1,4 @@
 using UnityEngine;
-using CarDynamics;
 
 [System.Serializable]
 public class MyPhysicMaterial

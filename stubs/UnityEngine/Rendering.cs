@@ -197,7 +197,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class ParticleSystem : Component
+    public partial class ParticleSystem : Component
     {
         public int maxParticles { get; set; } = 1000;
     }
