@@ -33,15 +33,22 @@ static class Program
         Console.WriteLine("elapsed time " + GameManager.Instance.ElapsedTime.ToString("0.00") + " s, next level open: " + GameManager.Instance.NextUnlocked);
     }
 
-    // The vehicle's engine and pedals join in a later step; until then the player's car rolls at a set speed
-    // towards the parking zone and stops inside it.
+    // The player holds the throttle pedal, then brakes to a stop inside the parking zone.
     static void Drive()
     {
         Vehicle car = GameManager.Instance.Vehicle;
-        car.Rigidbody.velocity = car.transform.forward * 5f;
-        StandIn.RunUntil(() => car.transform.position.z >= 20f, 1200);
-        car.Rigidbody.velocity = Vector3.zero;
+        Hold(GameObject.Find("Throttle"), () => car.transform.position.z >= 12f);
+        Console.WriteLine("player lets go of the throttle at " + (car.Velocity * GameManager.Instance.unitToKm).ToString("0") + " km/h");
+        Hold(GameObject.Find("Brakes"), () => car.Velocity < 0.05f);
         Console.WriteLine("player stops at " + car.transform.position);
+    }
+
+    static void Hold(GameObject pedal, Func<bool> until)
+    {
+        StandIn.TouchDown(1, DragObserver.Instance.Cam.WorldToScreenPoint(pedal.transform.position));
+        StandIn.RunUntil(until, 1200);
+        StandIn.TouchUp(1);
+        StandIn.Frame();
     }
 
     static void WatchGame()
@@ -71,6 +78,18 @@ static class Program
         StandIn.Frame();
         StandIn.TouchUp(0);
         StandIn.Frame();
+    }
+
+    static void AddPedal(string name, Vector3 position)
+    {
+        var pedal = new GameObject(name);
+        pedal.SetActive(false);
+        pedal.transform.position = position;
+        pedal.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.1f);
+        pedal.AddComponent<ObserverCollider>();
+        pedal.AddComponent<Pedal>();
+        new GameObject("Sprite").AddComponent<exSprite>().transform.parent = pedal.transform;
+        pedal.SetActive(true);
     }
 
     static void BuildMenuScene()
@@ -105,9 +124,17 @@ static class Program
         hint.AddComponent<HintsTrigger>();
 
         var car = new GameObject("PlayerCar") { layer = LayerMask.NameToLayer("Vehicle") };
-        car.AddComponent<Rigidbody>();
+        car.AddComponent<Rigidbody>().mass = 1200f;
         car.AddComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4f);
-        car.AddComponent<Vehicle>();
+        foreach (Type part in new[] { typeof(Axles), typeof(Drivetrain), typeof(CarController), typeof(CarDynamics), typeof(SoundController), typeof(Car) })
+            car.AddComponent(part);
+
+        var gui = new GameObject("GUICamera");
+        gui.transform.position = new Vector3(0f, 0f, -10f);
+        gui.AddComponent<Camera>().orthographic = true;
+        gui.AddComponent<DragObserver>();
+        AddPedal("Throttle", new Vector3(6f, -3f, 0f));
+        AddPedal("Brakes", new Vector3(-6f, -3f, 0f));
 
         var radar = new GameObject("RadarCamera");
         radar.transform.position = new Vector3(0f, 50f, 0f);

@@ -21,7 +21,7 @@ namespace Game.Tests
         }
 
         // A game scene with a parking zone facing +z at z = 22 and the player's car at the origin facing +z.
-        public static void RegisterGame(Action extra = null)
+        public static void RegisterGame(Action extra = null, bool drivable = false)
         {
             StandIn.RegisterScene(UnitySceneManager.GameSceneName, () =>
             {
@@ -32,9 +32,14 @@ namespace Game.Tests
                 box.size = new Vector3(4f, 2f, 8f);
                 box.isTrigger = true;
                 var car = new GameObject("PlayerCar") { layer = LayerMask.NameToLayer("Vehicle") };
-                car.AddComponent<Rigidbody>();
+                car.AddComponent<Rigidbody>().mass = 1200f;
                 car.AddComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4f);
-                car.AddComponent<Vehicle>();
+                if (drivable)
+                {
+                    foreach (Type t in new[] { typeof(Axles), typeof(Drivetrain), typeof(CarController), typeof(CarDynamics), typeof(SoundController), typeof(Car) })
+                        car.AddComponent(t);
+                }
+                else car.AddComponent<Vehicle>();
                 extra?.Invoke();
             });
         }
