@@ -48,6 +48,19 @@ public class MRRadar : MonoBehaviour
 		pointers[detected] = pointer;
 	}
 
+	/// <summary>
+	/// Gives a traffic car a followed pointer of the TrafficCar type and returns the pointer's object.
+	/// </summary>
+	public GameObject RegisterTrafficCar(Transform car)
+	{
+		MRObjectDetectedOnRadar detected = car.GetComponent<MRObjectDetectedOnRadar>() ?? car.gameObject.AddComponent<MRObjectDetectedOnRadar>();
+		detected.objectType = Radar3DObjectType.TrafficCar;
+		detected.updateRadarPosition = true;
+		RegisterObject(detected);
+		MRRadarPointer pointer = PointerOf(detected);
+		return pointer != null ? pointer.gameObject : null;
+	}
+
 	public void UnregisterObject(MRObjectDetectedOnRadar detected)
 	{
 		MRRadarPointer pointer;

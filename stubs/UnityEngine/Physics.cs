@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's physics (UnityEngine), plain: colliders in world space from their transforms,
-// rigidbodies moved by their velocity each fixed step, and trigger and collision messages for pairs that begin,
+// rigidbodies moved by their velocity each fixed step (bodies on wheel colliders driven by their torques), and trigger and collision messages for pairs that begin,
 // go on or stop overlapping. No solver: bodies pass through each other.
 using System;
 using System.Collections.Generic;
@@ -49,9 +49,10 @@ namespace UnityEngine
         internal bool Live { get { return m_Enabled && !m_Destroyed && gameObject.activeInHierarchy; } }
         internal virtual bool Overlaps(Collider other) { return bounds.Intersects(other.bounds); }
         // Where the ray enters the collider's box (slab test); a ray starting inside hits at 0.
-        internal virtual bool IntersectRay(Ray ray, out float distance)
+        internal virtual bool IntersectRay(Ray ray, out float distance, float inflate = 0f)
         {
             Bounds b = bounds;
+            b.Expand(inflate * 2f);
             float near = 0f, far = float.MaxValue;
             distance = 0f;
             for (int i = 0; i < 3; i++)
@@ -95,10 +96,10 @@ namespace UnityEngine
             get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); }
         }
         public override Bounds bounds { get { float r = WorldRadius * 2f; return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r)); } }
-        internal override bool IntersectRay(Ray ray, out float distance)
+        internal override bool IntersectRay(Ray ray, out float distance, float inflate = 0f)
         {
             Vector3 oc = ray.origin - transform.TransformPoint(center);
-            float r = WorldRadius, b = Vector3.Dot(oc, ray.direction), c = oc.sqrMagnitude - r * r, disc = b * b - c;
+            float r = WorldRadius + inflate, b = Vector3.Dot(oc, ray.direction), c = oc.sqrMagnitude - r * r, disc = b * b - c;
             distance = disc < 0f ? 0f : Mathf.Max(0f, -b - Mathf.Sqrt(disc));
             return disc >= 0f && -b + Mathf.Sqrt(disc) >= 0f;
         }
@@ -162,6 +163,10 @@ namespace UnityEngine
         }
 
         /// <summary>Every collider the ray crosses within maxDistance, nearest first.</summary>
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
+        }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
         {
             var hits = new List<RaycastHit>();
@@ -179,7 +184,37 @@ namespace UnityEngine
 
         static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
-        internal static List<Collider> LiveColliders() { return StandIn.FindAll(typeof(Collider)).Cast<Collider>().Where(c => c.Live).ToList(); }
+        // Wheel colliders are the wheels' own business: they take no part in contacts and queries.
+        internal static List<Collider> LiveColliders() { return StandIn.FindAll(typeof(Collider)).Cast<Collider>().Where(c => c.Live && !(c is WheelCollider)).ToList(); }
+
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
+        {
+            RaycastHit[] hits = SphereCastAll(new Ray(origin, direction), radius, maxDistance, layerMask, query);
+            hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
+            return hits.Length > 0;
+        }
+        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
+        {
+            RaycastHit[] hits = SphereCastAll(new Ray(origin, direction), radius, maxDistance, layerMask, query);
+            int n = Mathf.Min(hits.Length, results.Length);
+            System.Array.Copy(hits, results, n);
+            return n;
+        }
+        /// <summary>The colliders a sphere swept along the ray meets, nearest first; those it overlaps at the start are left out, as in Unity.</summary>
+        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in LiveColliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && query == QueryTriggerInteraction.Ignore) continue;
+                if (c.IntersectRay(ray, out float distance, radius) && distance > 0f && distance <= maxDistance)
+                {
+                    Vector3 point = c.ClosestPoint(ray.GetPoint(distance));
+                    hits.Add(new RaycastHit { collider = c, point = point, distance = distance, normal = (ray.GetPoint(distance) - point).normalized });
+                }
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
 
         // One fixed step: move the bodies, then send the contact messages.
         internal static void Simulate(float dt)
@@ -187,6 +222,7 @@ namespace UnityEngine
             foreach (Rigidbody rb in StandIn.FindAll(typeof(Rigidbody)).Cast<Rigidbody>().ToList())
             {
                 if (rb.isKinematic) continue;
+                DriveOnWheels(rb, dt);
                 if (rb.drag > 0f) rb.velocity *= Mathf.Clamp01(1f - rb.drag * dt);
                 rb.transform.position += rb.velocity * dt;
                 if (rb.angularVelocity.sqrMagnitude > 0f)
@@ -207,6 +243,24 @@ namespace UnityEngine
                 if (p.Item1 && p.Item2) Send(p.Item1, p.Item2, "Exit");
             s_Touching.Clear();
             s_Touching.UnionWith(now);
+        }
+
+        // A body on wheel colliders: their motor torques push it along its heading, their brake torques stop
+        // it, and the front wheels' steer angle turns it by the bicycle model. No suspension or grip.
+        static void DriveOnWheels(Rigidbody rb, float dt)
+        {
+            List<WheelCollider> wheels = rb.gameObject.GetComponentsInChildren<WheelCollider>().Where(w => w.enabled && w.attachedRigidbody == rb).ToList();
+            if (wheels.Count == 0) return;
+            Transform t = rb.transform;
+            float mass = Mathf.Max(rb.mass, 1E-3f), speed = Vector3.Dot(rb.velocity, t.forward);
+            speed += wheels.Sum(w => w.motorTorque / Mathf.Max(w.radius, 0.05f)) / mass * dt;
+            speed = Mathf.MoveTowards(speed, 0f, wheels.Sum(w => w.brakeTorque / Mathf.Max(w.radius, 0.05f)) / mass * dt);
+            float frontZ = wheels.Max(w => t.InverseTransformPoint(w.transform.position).z), rearZ = wheels.Min(w => t.InverseTransformPoint(w.transform.position).z);
+            List<WheelCollider> front = wheels.Where(w => t.InverseTransformPoint(w.transform.position).z > (frontZ + rearZ) / 2f).ToList();
+            float steer = front.Count > 0 ? front.Average(w => w.steerAngle) : 0f, wheelBase = frontZ - rearZ;
+            if (wheelBase > 0.1f && Mathf.Abs(steer) > 1E-3f)
+                t.Rotate(0f, speed / wheelBase * Mathf.Tan(steer * Mathf.Deg2Rad) * Mathf.Rad2Deg * dt, 0f, Space.World);
+            rb.velocity = t.forward * speed + Vector3.up * rb.velocity.y;
         }
 
         static void Send(Collider a, Collider b, string phase)

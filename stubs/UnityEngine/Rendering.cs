@@ -195,7 +195,7 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer { }
+    public partial class MeshRenderer : Renderer { }
 
     public partial class ParticleSystem : Component
     {

@@ -147,6 +147,7 @@ namespace UnityEngine
             RunInvokes();
             Resume(ReadyInUpdate);
             Broadcast("LateUpdate");
+            UpdateVisibility();
             GuiDrawn.Clear();
             Broadcast("OnGUI");
             s_Click = null;
@@ -154,6 +155,31 @@ namespace UnityEngine
             Input.EndFrame();
             RunDestroys();
             SceneManagement.SceneManager.RunPending();
+        }
+
+        // A renderer is visible while its box shows in the main camera's view; the change is sent to its object.
+        static void UpdateVisibility()
+        {
+            Camera cam = Camera.main;
+            foreach (Renderer r in FindAll(typeof(Renderer)).Cast<Renderer>().ToList())
+            {
+                bool visible = cam != null && r.enabled && InView(cam, r.bounds);
+                if (visible == r.isVisible) continue;
+                r.isVisible = visible;
+                foreach (Component c in r.gameObject.m_Components.ToList())
+                    if (c is MonoBehaviour && c.m_Awoken && !c.m_Destroyed) Messages.Call(c, visible ? "OnBecameVisible" : "OnBecameInvisible");
+            }
+        }
+
+        static bool InView(Camera cam, Bounds b)
+        {
+            for (int i = 0; i < 9; i++)
+            {
+                Vector3 p = i == 8 ? b.center : b.center + Vector3.Scale(b.extents, new Vector3((i & 1) == 0 ? -1f : 1f, (i & 2) == 0 ? -1f : 1f, (i & 4) == 0 ? -1f : 1f));
+                Vector3 v = cam.WorldToViewportPoint(p);
+                if (v.z > cam.nearClipPlane && v.z < cam.farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f) return true;
+            }
+            return false;
         }
 
         static void RunStarts()

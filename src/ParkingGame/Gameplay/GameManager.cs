@@ -38,7 +38,7 @@ namespace ParkingGame.Gameplay
 		public float standingSpeed = 0.1f;
 		/// <summary>Seconds the vehicle must stand parked before the level is won.</summary>
 		public float parkedTime = 1f;
-		/// <summary>Seconds after a fatal crash before the level ends, unless play goes on.</summary>
+		/// <summary>Seconds after a fatal crash before the level ends, unless a rewind lets play go on.</summary>
 		public float continueTime = 1f;
 		/// <summary>Seconds of the end-game animation before the end screen.</summary>
 		public float endGameAnimationTime = 1f;
@@ -196,6 +196,10 @@ namespace ParkingGame.Gameplay
 		IEnumerator EndUnlessContinued()
 		{
 			yield return new WaitForSeconds(continueTime);
+			while (GameStateRecorder.Instance.State == GameStateRecorder.RecorderState.Rewinding)
+			{
+				yield return null;
+			}
 			if (GameState == GameState.CheckingContinue)
 			{
 				EndGame(false);
@@ -263,6 +267,17 @@ namespace ParkingGame.Gameplay
 			{
 				VehicleLoaded();
 			}
+		}
+
+		/// <summary>
+		/// Goes on playing from a moment a rewind has taken the level back to.
+		/// </summary>
+		public void ContinueFrom(float elapsedTime)
+		{
+			ElapsedTime = elapsedTime;
+			IsGameStarted = true;
+			GameState = GameState.Playing;
+			Vehicle.StartEngine();
 		}
 
 		public void PauseLevel(bool pause)

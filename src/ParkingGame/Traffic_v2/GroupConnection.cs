@@ -17,8 +17,8 @@ namespace ParkingGame.Traffic_v2
 			this.group = group;
 			this.direction = direction;
 
-			// This constructor and the next one default to a straight Line transition.
-			this.transitionType = TransitionType.Line;
+			// This constructor and the next one default to a straight, linear transition.
+			this.transitionType = TransitionType.Linear;
 		}
 
 		public GroupConnection(TrafficLineGroup group, Direction direction, Vector3 curvePoint)
@@ -26,7 +26,7 @@ namespace ParkingGame.Traffic_v2
 			this.group = group;
 			this.direction = direction;
 
-			this.transitionType = TransitionType.Line;
+			this.transitionType = TransitionType.Linear;
 			this.curvePoint = curvePoint;
 		}
 
