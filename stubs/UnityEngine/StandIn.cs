@@ -99,6 +99,21 @@ namespace UnityEngine
             SystemInfo.deviceModel = model; SystemInfo.systemMemorySize = memoryMB; SystemInfo.graphicsDeviceVersion = graphicsDeviceVersion;
         }
 
+        /// <summary>
+        /// Makes an object built in code (inactive, so that none of it has woken) a prefab: an active asset outside
+        /// the scene, which Instantiate copies into it.
+        /// </summary>
+        public static GameObject Prefab(GameObject root)
+        {
+            foreach (Transform t in root.transform.Walk())
+            {
+                s_Objects.Remove(t.gameObject);
+                t.gameObject.m_Building = true;
+            }
+            root.m_ActiveSelf = true;
+            return root;
+        }
+
         /// <summary>Registers the builder that creates a scene's objects, as the scene file would.</summary>
         public static void RegisterScene(string name, Action builder) { SceneManagement.SceneManager.s_Builders[name] = builder; }
 

@@ -34,6 +34,11 @@ namespace ParkingGame.Traffic_v2
 			StartingSpawnPoint = spawnPoint;
 			route = trafficRoute;
 			currentGroupOnPath = 0;
+			if (group != null && car.Initialized)
+			{
+				// A looping car leaves its last lane for the first.
+				group.ObjectsOnGroup = Mathf.Max(0, group.ObjectsOnGroup - 1);
+			}
 			group = route.groups[0];
 			group.ObjectsOnGroup++;
 			pointIndex = spawnPoint.PointId;
@@ -158,7 +163,6 @@ namespace ParkingGame.Traffic_v2
 			pointIndex = 0;
 			if (group.crossing != null)
 			{
-				car.WaitingOnCrossroad = false;
 				car.OnCrossroad = true;
 				group.crossing.Enter(car);
 				lastCrossing = group.crossing;

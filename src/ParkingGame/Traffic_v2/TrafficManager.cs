@@ -400,7 +400,7 @@ namespace ParkingGame.Traffic_v2
 			// Moving the car from the pool to the active list keeps one car from being in both
 			// lists at once.
 			_vehiclesInstances[(int)type].Remove(carBehaviour);
-			activeTrafficCars.Add(carBehaviour);
+			if (!activeTrafficCars.Contains(carBehaviour)) activeTrafficCars.Add(carBehaviour);
 			RouteWrapperTraffic_v2 routeWrapperTraffic = carBehaviour.GetComponent<RouteWrapperTraffic_v2>();
 			routeWrapperTraffic.InitRoute(point, trafficRoute.routes[point.RouteId]);
 			carBehaviour.Init(trafficRoute.routes[point.RouteId].Triggered);
