@@ -173,7 +173,8 @@ namespace UnityEngine
             foreach (Collider c in LiveColliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && query == QueryTriggerInteraction.Ignore) continue;
-                if (c.IntersectRay(ray, out float distance) && distance <= maxDistance)
+                // As in Unity, a collider the ray starts inside is not hit.
+                if (c.IntersectRay(ray, out float distance) && distance > 0f && distance <= maxDistance)
                 {
                     Vector3 point = ray.GetPoint(distance);
                     hits.Add(new RaycastHit { collider = c, point = point, distance = distance, normal = (point - c.bounds.center).normalized });
