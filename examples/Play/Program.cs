@@ -1,8 +1,12 @@
 // The start: it does Unity's part. It builds the scenes' objects in code, as the scene files would, runs the
 // frames, and plays as a player would; everything printed is computed by the game's code.
 using System;
+using System.Collections.Generic;
 using Hints;
 using ParkingGame.Gameplay;
+using ParkingGame.Traffic_v2;
+using ParkingGame.Traffic_v2.GameStateRecording;
+using ParkingGame.Traffic_v2.Pool;
 using Settings;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -29,6 +33,8 @@ static class Program
         StandIn.RunUntil(() => GameManager.Instance != null && GameManager.Instance.Vehicle != null, 600);
 
         Drive();
+        foreach (TrafficCarBehaviour traffic in UnityEngine.Object.FindObjectsOfType<TrafficCarBehaviour>())
+            Console.WriteLine("traffic car on lane " + traffic.GetComponent<RouteWrapperTraffic_v2>().GetCurrentGroup().name + " at " + traffic.transform.position);
         StandIn.RunUntil(() => GameManager.Instance.GameState == GameState.EndGameScreen, 1200);
         Console.WriteLine("elapsed time " + GameManager.Instance.ElapsedTime.ToString("0.00") + " s, next level open: " + GameManager.Instance.NextUnlocked);
     }
@@ -136,8 +142,66 @@ static class Program
         AddPedal("Throttle", new Vector3(6f, -3f, 0f));
         AddPedal("Brakes", new Vector3(-6f, -3f, 0f));
 
+        BuildTraffic();
+
         var radar = new GameObject("RadarCamera");
         radar.transform.position = new Vector3(0f, 50f, 0f);
         radar.AddComponent<MRCameraFollowAfterTarget>();
+    }
+
+    // A one-way road beside the parking place, with one pooled traffic car driving it.
+    static void BuildTraffic()
+    {
+        var lane = new GameObject("Road").AddComponent<TrafficLineGroup>();
+        TrafficPoint previous = null;
+        for (int z = -20; z <= 100; z += 20)
+        {
+            var point = new GameObject("Road." + lane.transform.childCount).AddComponent<TrafficPoint>();
+            point.transform.parent = lane.transform;
+            point.transform.position = new Vector3(8f, 0f, z);
+            point.group = lane;
+            if (previous != null)
+            {
+                previous.nextConnection = new Connection { point = point };
+                point.prevConnection = new Connection { point = previous };
+            }
+            previous = point;
+        }
+        var route = new TrafficRoute { RouteType = RouteType.Inteligent, RoadEndAction = RoadEndAction.Despawn };
+        route.GroupsGUIDS.Add(lane.name);
+        route.SpawnPoints.Add(new SpawnPoint { PointId = 0, SpawnType = SpawnType.Certain, PreferedVehicle = PreferedVehicle.Random });
+        new GameObject("Routes").AddComponent<TrafficRouteContainer>().routes.Add(route);
+
+        var car = new GameObject("TrafficCar") { layer = LayerMask.NameToLayer("TrafficCar") };
+        car.SetActive(false);
+        car.AddComponent<Rigidbody>().mass = 1000f;
+        car.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4f);
+        var wheels = new List<WheelCollider>();
+        foreach (Vector3 at in new[] { new Vector3(-0.8f, 0f, 1.3f), new Vector3(0.8f, 0f, 1.3f), new Vector3(-0.8f, 0f, -1.3f), new Vector3(0.8f, 0f, -1.3f) })
+        {
+            var wheel = new GameObject("Wheel").AddComponent<WheelCollider>();
+            wheel.transform.parent = car.transform;
+            wheel.transform.localPosition = at;
+            wheels.Add(wheel);
+        }
+        var body = new GameObject("Body");
+        body.transform.parent = car.transform;
+        body.AddComponent<MeshRenderer>();
+        body.AddComponent<TrafficCarBody>();
+        car.AddComponent<AudioSource>();
+        var driver = car.AddComponent<TrafficCarBehaviour>();
+        driver.wheelColliders = wheels;
+        driver.brakingCurve = AnimationCurve.Linear(0f, 0f, 40f, 20f);
+        driver.crashLayer = LayerMask.GetMask("Default", "TrafficCar", "Vehicle");
+        car.AddComponent<RouteWrapperTraffic_v2>();
+        car.AddComponent<NewTrafficCarStateRecorder>();
+
+        var traffic = new GameObject("Traffic");
+        traffic.SetActive(false);
+        var manager = traffic.AddComponent<TrafficManager>();
+        manager.enabledNewTraffic = true;
+        manager.spawnCarsInView = true;
+        manager.vehicleData.Add(new TrafficVehiclePoolData { vehiclePrefab = StandIn.Prefab(car), defaultVehiclePool = 1 });
+        traffic.SetActive(true);
     }
 }
