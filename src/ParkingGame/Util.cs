@@ -57,6 +57,25 @@ namespace ParkingGame
 		}
 
 		/// <summary>
+		/// The box around the renderers of the object and its children, in world space; an object without
+		/// renderers gives an empty box at its position.
+		/// </summary>
+		public static Bounds CalculateObjectBounds(GameObject go)
+		{
+			Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
+			if (renderers.Length == 0)
+			{
+				return new Bounds(go.transform.position, Vector3.zero);
+			}
+			Bounds bounds = renderers[0].bounds;
+			for (int i = 1; i < renderers.Length; i++)
+			{
+				bounds.Encapsulate(renderers[i].bounds);
+			}
+			return bounds;
+		}
+
+		/// <summary>
 		/// Puts the object and everything below it on the layer.
 		/// </summary>
 		public static void MoveToLayer(Transform root, int layer)

@@ -38,7 +38,7 @@ namespace PortCustoms
             // The box is converted to world space once, so moving this object later does not move
             // the polled box.
             boxCenter = transform.TransformPoint(boxCollider.center);
-            boxSize = boxCollider.size;
+            boxSize = Vector3.Scale(boxCollider.size, transform.lossyScale) * 0.5f;
             layerMask = LayerMask.GetMask(new string[]{"TrafficCar", "Vehicle"});
             // The collider only supplies dimensions. Detection is done by the overlap query.
             boxCollider.enabled = false;

@@ -80,6 +80,14 @@ namespace UnityEngine
         public bool IsName(string name) { return Animator.StringToHash(name) == fullPathHash || Animator.StringToHash(name) == shortNameHash; }
     }
 
+    /// <summary>The legacy animation component: it holds the clip last played (no clips are run).</summary>
+    public class Animation : Behaviour
+    {
+        string m_Playing;
+        public bool Play(string name) { m_Playing = name; return true; }
+        public bool IsPlaying(string name) { return m_Playing == name; }
+    }
+
     public class Animator : Behaviour
     {
         readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();

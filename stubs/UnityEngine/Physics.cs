@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's physics (UnityEngine), plain: colliders in world space from their transforms,
-// rigidbodies moved by their velocity each fixed step (bodies on wheel colliders driven by their torques), and trigger and collision messages for pairs that begin,
+// rigidbodies moved by their velocity each fixed step (bodies on wheel colliders driven by their torques, riders carried by the kinematic body they touch), and trigger and collision messages for pairs that begin,
 // go on or stop overlapping. No solver: bodies pass through each other.
 using System;
 using System.Collections.Generic;
@@ -9,8 +9,11 @@ namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
+    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+
     public class Rigidbody : Component
     {
+        public RigidbodyInterpolation interpolation { get; set; }
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
@@ -184,9 +187,25 @@ namespace UnityEngine
         }
 
         static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+        static readonly Dictionary<Rigidbody, Vector3> s_Kinematic = new Dictionary<Rigidbody, Vector3>();
 
         // Wheel colliders are the wheels' own business: they take no part in contacts and queries.
         internal static List<Collider> LiveColliders() { return StandIn.FindAll(typeof(Collider)).Cast<Collider>().Where(c => c.Live && !(c is WheelCollider)).ToList(); }
+
+        /// <summary>The colliders whose boxes meet the box (its corners turned by orientation, then boxed along the axes).</summary>
+        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
+        {
+            var box = new Bounds(center, Vector3.zero);
+            for (int i = 0; i < 8; i++)
+                box.Encapsulate(center + orientation * new Vector3((i & 1) == 0 ? -halfExtents.x : halfExtents.x, (i & 2) == 0 ? -halfExtents.y : halfExtents.y, (i & 4) == 0 ? -halfExtents.z : halfExtents.z));
+            int n = 0;
+            foreach (Collider c in LiveColliders())
+            {
+                if (n == results.Length || (layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && query == QueryTriggerInteraction.Ignore) continue;
+                if (c.bounds.Intersects(box)) results[n++] = c;
+            }
+            return n;
+        }
 
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
         {
@@ -220,7 +239,9 @@ namespace UnityEngine
         // One fixed step: move the bodies, then send the contact messages.
         internal static void Simulate(float dt)
         {
-            foreach (Rigidbody rb in StandIn.FindAll(typeof(Rigidbody)).Cast<Rigidbody>().ToList())
+            List<Rigidbody> bodies = StandIn.FindAll(typeof(Rigidbody)).Cast<Rigidbody>().ToList();
+            CarryRiders(bodies);
+            foreach (Rigidbody rb in bodies)
             {
                 if (rb.isKinematic) continue;
                 DriveOnWheels(rb, dt);
@@ -244,6 +265,23 @@ namespace UnityEngine
                 if (p.Item1 && p.Item2) Send(p.Item1, p.Item2, "Exit");
             s_Touching.Clear();
             s_Touching.UnionWith(now);
+        }
+
+        // A body under gravity that touches a kinematic body's solid colliders moves with it, as standing on a lift
+        // platform would carry it.
+        static void CarryRiders(List<Rigidbody> bodies)
+        {
+            foreach (Rigidbody k in bodies.Where(b => b.isKinematic))
+            {
+                if (s_Kinematic.TryGetValue(k, out Vector3 last) && last != k.position)
+                {
+                    List<Collider> platform = k.GetComponentsInChildren<Collider>().Where(c => c.Live && !c.isTrigger && c.attachedRigidbody == k).ToList();
+                    foreach (Rigidbody rider in bodies.Where(b => !b.isKinematic && b.useGravity))
+                        if (rider.GetComponentsInChildren<Collider>().Any(c => c.Live && !c.isTrigger && platform.Any(p => p.Overlaps(c))))
+                            rider.transform.position += k.position - last;
+                }
+                s_Kinematic[k] = k.position;
+            }
         }
 
         // A body on wheel colliders: their motor torques push it along its heading, their brake torques stop
@@ -294,6 +332,6 @@ namespace UnityEngine
             };
         }
 
-        internal static void Reset() { s_Touching.Clear(); }
+        internal static void Reset() { s_Touching.Clear(); s_Kinematic.Clear(); }
     }
 }
