@@ -5,9 +5,9 @@ using ParkingGame.Gameplay;
 using UnityEngine;
 
 /// <summary>
-/// Records every registered recorder while the game is played, and rewinds them: StartRewind takes the level
-/// back in time at rewindSpeed, as far as the records reach, with the player's vehicle held still; StopRewind
-/// ends it, and with Resume play goes on from the moment reached.
+/// Records every registered recorder while the game is played, and rewinds them: StartRewind (also started by a
+/// crash during play) takes the level back in time at rewindSpeed, as far as the records reach, with the player's
+/// vehicle held still; StopRewind ends it, and with Resume play goes on from the moment reached.
 /// </summary>
 public class GameStateRecorder : MonoBehaviour
 {
@@ -83,6 +83,11 @@ public class GameStateRecorder : MonoBehaviour
 	void Update()
 	{
 		GameManager game = GameManager.Instance;
+		// A crash during play offers the player the level rewound: it runs back until the player stops it.
+		if (State == RecorderState.Recording && game != null && game.GameState == GameState.CheckingContinue && recorders.Count > 0)
+		{
+			StartRewind();
+		}
 		if (State == RecorderState.Rewinding)
 		{
 			float oldest = recorders.Count > 0 ? recorders.Min(r => r.OldestTime) : RewindTime;

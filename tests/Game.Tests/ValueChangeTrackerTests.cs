@@ -15,14 +15,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RemoveToTimeKeepsChangesAtTheCutAndDropsLaterOnes()
+        public void ACheckpointStateRewoundToATimeKeepsTheChangesUpToItAndDropsLaterOnes()
         {
-            var t = new ValueChangeTracker<int>(1);
-            t.AddChange(2f, 2);
-            t.AddChange(3f, 3);
-            t.RemoveToTime(2f);
-            Assert.Equal(2, t.valueChanges.Count);
-            Assert.Equal(2, t.GetValue(10f));
+            var state = new CheckpointState { scriptEnabledChanges = new ValueChangeTracker<bool>(true) };
+            state.scriptEnabledChanges.AddChange(2f, false);
+            state.scriptEnabledChanges.AddChange(3f, true);
+            state.scriptEnabledChanges.RemoveToTime(2f);
+            Assert.Equal(2, state.scriptEnabledChanges.valueChanges.Count);
+            Assert.False(state.scriptEnabledChanges.GetValue(10f));
         }
     }
 }

@@ -111,7 +111,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "checkpoint Checkpoint", "out Checkpoint", "zone in ParkingZone", "hit Wall", "out ParkingZone" }, events);
         }
 
-        static CarCameras CameraRig()
+        internal static CarCameras CameraRig()
         {
             var rig = new GameObject("Cameras");
             rig.SetActive(false);
