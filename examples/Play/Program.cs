@@ -144,6 +144,23 @@ static class Program
 
         BuildTraffic();
 
+        // A port barrier at the parking place, opened for a car under it.
+        var gate = new GameObject("Gate");
+        gate.SetActive(false);
+        gate.transform.position = new Vector3(0f, 0f, 20f);
+        gate.AddComponent<BoxCollider>().size = new Vector3(4f, 2f, 2f);
+        gate.AddComponent<PortCustoms.PortScriptAnimationTrigger>();
+        var bar = new GameObject("Barrier");
+        bar.SetActive(false);
+        bar.transform.parent = gate.transform;
+        var barrier = bar.AddComponent<PortCustoms.PortScriptAnimations>();
+        barrier.transformType = PortCustoms.PortAnimationTransformType.Rotation;
+        barrier.distanceToCover = 90f;
+        barrier.animationSpeed = 2f;
+        barrier.AnimationStarted += () => Console.WriteLine("barrier opens at " + GameManager.Instance.ElapsedTime.ToString("0.0") + " s");
+        bar.SetActive(true);
+        gate.SetActive(true);
+
         var radar = new GameObject("RadarCamera");
         radar.transform.position = new Vector3(0f, 50f, 0f);
         radar.AddComponent<MRCameraFollowAfterTarget>();
