@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's meshes, the UI canvas renderer and the animator (UnityEngine): meshes hold
 // their vertices, uvs and triangles and compute bounds and normals; a canvas renderer holds the mesh it is given;
-// an animator holds its parameters and its current state, which Play sets (there is no controller to run).
+// an animator holds its parameters and its current state, which Play sets (there is no controller to run); the legacy animation holds the clip last played.
 using System.Collections.Generic;
 using System.Linq;
 
