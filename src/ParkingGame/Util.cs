@@ -76,6 +76,32 @@ namespace ParkingGame
 		}
 
 		/// <summary>
+		/// Draws the rectangle's edges in the scene view, at depth z.
+		/// </summary>
+		public static void DrawRect(Rect rect, Color color, float z)
+		{
+			Vector3 a = new Vector3(rect.xMin, rect.yMin, z), b = new Vector3(rect.xMax, rect.yMin, z);
+			Vector3 c = new Vector3(rect.xMax, rect.yMax, z), d = new Vector3(rect.xMin, rect.yMax, z);
+			Debug.DrawLine(a, b, color);
+			Debug.DrawLine(b, c, color);
+			Debug.DrawLine(c, d, color);
+			Debug.DrawLine(d, a, color);
+		}
+
+		/// <summary>
+		/// Gives every vertex of the mesh the colour.
+		/// </summary>
+		public static void SetMeshColors(Mesh mesh, Color color)
+		{
+			Color[] colors = new Color[mesh.vertexCount];
+			for (int i = 0; i < colors.Length; i++)
+			{
+				colors[i] = color;
+			}
+			mesh.colors = colors;
+		}
+
+		/// <summary>
 		/// Puts the object and everything below it on the layer.
 		/// </summary>
 		public static void MoveToLayer(Transform root, int layer)

@@ -383,6 +383,8 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
+        // Unity 4's shortcut to the object's collider.
+        public Collider collider { get { return GetComponent<Collider>(); } }
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
         public bool CompareTag(string t) { return m_GameObject.CompareTag(t); }

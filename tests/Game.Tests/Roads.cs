@@ -37,7 +37,7 @@ namespace Game.Tests
 
         public static void Link(TrafficLineGroup from, params TrafficLineGroup[] to)
         {
-            foreach (TrafficLineGroup next in to) from.NextGroups.Add(new GroupConnection(next, Direction.None));
+            foreach (TrafficLineGroup next in to) from.NextGroups.Add(new GroupConnection(next, ParkingGame.Traffic_v2.Direction.None));
         }
 
         public static TrafficRouteContainer Routes(params TrafficRoute[] routes)

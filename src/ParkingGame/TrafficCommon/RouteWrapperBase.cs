@@ -34,7 +34,7 @@ namespace ParkingGame.TrafficCommon
 		/// </summary>
 		public abstract int GetNextCrossroadDirection(List<GroupConnection> nextGroups);
 
-		public abstract Direction GetCrossroadDirection(CrossroadSide outgoingSide);
+		public abstract Traffic_v2.Direction GetCrossroadDirection(CrossroadSide outgoingSide);
 
 		/// <summary>
 		/// The driver has reached a lane belonging to crossing (null: none): it has left the crossroad before.

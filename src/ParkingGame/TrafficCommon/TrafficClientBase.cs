@@ -22,7 +22,7 @@ namespace ParkingGame.TrafficCommon
 
 		public bool OnCrossroad { get; set; }
 
-		public Direction CarTurnDirection { get; set; }
+		public Traffic_v2.Direction CarTurnDirection { get; set; }
 
 		protected virtual void Awake()
 		{

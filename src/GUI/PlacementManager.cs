@@ -1,0 +1,62 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Places GUI elements on the screen: Cam is the GUI camera, the drag observer's, from the frame it is there;
+/// CameraLoaded tells the elements that waited for it.
+/// </summary>
+public class PlacementManager : MonoBehaviour
+{
+	static PlacementManager instance;
+
+	public event Action CameraLoaded;
+
+	public Camera Cam { get; private set; }
+
+	public static float ScreenWidth
+	{
+		get { return Screen.width; }
+	}
+
+	public static float ScreenHeight
+	{
+		get { return Screen.height; }
+	}
+
+	public static PlacementManager Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				instance = FindObjectOfType<PlacementManager>() ?? new GameObject("PlacementManager").AddComponent<PlacementManager>();
+			}
+			return instance;
+		}
+	}
+
+	void Awake()
+	{
+		FindCamera();
+	}
+
+	void Update()
+	{
+		if (Cam == null)
+		{
+			FindCamera();
+		}
+	}
+
+	void FindCamera()
+	{
+		if (DragObserver.Instance != null && DragObserver.Instance.Cam != null)
+		{
+			Cam = DragObserver.Instance.Cam;
+			if (CameraLoaded != null)
+			{
+				CameraLoaded();
+			}
+		}
+	}
+}
