@@ -94,11 +94,11 @@ public class CheckPointCounter : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Each call starts its own timer and earlier ones keep running. The first to expire hides the
-	/// text, even a newer message.
+	/// Each call starts its own timer and stops the earlier one, so the newest message stays for its time.
 	/// </summary>
 	public void SetMessage(Color top,Color bottom,string text,float time)
 	{
+		StopAllCoroutines();
 		if(!GetFontActive())
 		{
 			SetFontActive(true);
@@ -116,6 +116,7 @@ public class CheckPointCounter : MonoBehaviour
 	
 	public void SetMessage(Color targetColor,string text,float time)
 	{
+		StopAllCoroutines();
 		if(!GetFontActive())
 		{
 			SetFontActive(true);

@@ -827,7 +827,7 @@ public class SlideList : StoringMonoBehaviour
 	public void SetCurrentElement(ListElement element, bool animate = true)
 	{
 		int num = this.elements.IndexOf(element);
-		int num2 = this.CalculateCurrentElement();
+		int num2 = Mathf.Abs(this.CalculateCurrentElement());
 		if (num >= 0 && num != num2)
 		{
 			this.SetCurrentElement(num, animate);
