@@ -27,7 +27,9 @@ static class Program
         SceneManager.LoadScene("init");
         StandIn.RunUntil(() => UnitySceneManager.CurrentSceneEquals(UnitySceneManager.MenuSceneName), 600);
 
-        // In the menu the player taps Play, which loads the chosen level (the first career level).
+        // In the menu the player swipes the vehicle list to its second page, then taps Play, which loads the
+        // chosen level (the first career level).
+        Swipe(new Vector3(2f, 5f, 0f), -6f);
         Console.WriteLine("player taps Play for " + GameSettings.Instance.levelSettings.LevelName);
         Tap(GameObject.Find("Play"));
         StandIn.RunUntil(() => GameManager.Instance != null && GameManager.Instance.Vehicle != null, 600);
@@ -86,6 +88,21 @@ static class Program
         StandIn.Frame();
     }
 
+    // A finger drags from the point by dx world units, a small step each frame.
+    static void Swipe(Vector3 from, float dx)
+    {
+        Camera cam = DragObserver.Instance.Cam;
+        StandIn.TouchDown(2, cam.WorldToScreenPoint(from));
+        StandIn.Frame();
+        for (int i = 1; i <= 30; i++)
+        {
+            StandIn.TouchMove(2, cam.WorldToScreenPoint(from + Vector3.right * dx * i / 30f));
+            StandIn.Frame();
+        }
+        StandIn.TouchUp(2);
+        StandIn.RunFor(1f);
+    }
+
     static void AddPedal(string name, Vector3 position)
     {
         var pedal = new GameObject(name);
@@ -113,6 +130,24 @@ static class Program
         play.AddComponent<Button>();
         play.AddComponent<LoadLevelCommand>().levelName = UnitySceneManager.GameSceneName;
         play.SetActive(true);
+
+        // The garage's vehicle list, a page per vehicle, filled from its items.
+        var list = new GameObject("Vehicles");
+        list.SetActive(false);
+        list.transform.position = new Vector3(0f, 5f, 0f);
+        var slide = list.AddComponent<SlideList>();
+        slide.visibleArea = new Vector2(8f, 3f);
+        slide.direction = Direction.Forward;
+        slide.FocusChange += element => Console.WriteLine("vehicle list shows " + element.name);
+        var items = new GameObject("VehicleItems").AddComponent<ListManager>();
+        items.list = slide;
+        foreach (string name in new[] { "Car0", "Car1", "Car2" })
+        {
+            var item = new GameObject(name);
+            item.transform.parent = items.transform;
+            item.AddComponent<BoundsObject>().bounds = new Bounds(Vector3.zero, new Vector3(6f, 2f, 1f));
+        }
+        list.SetActive(true);
     }
 
     static void BuildGameScene()
@@ -160,6 +195,15 @@ static class Program
         barrier.AnimationStarted += () => Console.WriteLine("barrier opens at " + GameManager.Instance.ElapsedTime.ToString("0.0") + " s");
         bar.SetActive(true);
         gate.SetActive(true);
+
+        // The end-of-level panel: it slides in while the level ends, and is put back once it has ended.
+        var panel = new GameObject("EndPanel");
+        panel.SetActive(false);
+        var slideIn = panel.AddComponent<GameObjectAnimation>();
+        slideIn.firstFramePosition = new Vector3(0f, -10f, 0f);
+        panel.AddComponent<HUDElementAnimationController>().guiMembers = new GUIMember[0];
+        GameManager.Instance.GameFinished += () => Console.WriteLine("end panel slid in to " + panel.transform.localPosition);
+        panel.SetActive(true);
 
         var radar = new GameObject("RadarCamera");
         radar.transform.position = new Vector3(0f, 50f, 0f);
