@@ -18,6 +18,7 @@ namespace Game.Tests
             NativeDevice.IconPlaces.Clear();
             BillingService.ClearForTest();
             InControl.InputManager.Devices.Clear();
+            LiftCameraController.IsActive = false;
             // The game's plain singletons live as long as the program; every test starts a new program.
             foreach (Type t in new[] { typeof(InputManagement.InputManager), typeof(AndroidTools.AndroidQualityChangeManager), typeof(IAP.StoreManager),
                 typeof(Settings.GameSettings), typeof(ParkingGame.Scoring.LevelScoreDataManager), typeof(Garage.GarageConfigDataManager) })
