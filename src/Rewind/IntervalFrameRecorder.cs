@@ -72,7 +72,7 @@ public abstract class IntervalFrameRecorder<T> : MonoBehaviour, IRewindable wher
 
 	public float OldestTime
 	{
-		get { return count > 0 ? Ordered()[0].FrameTime : float.PositiveInfinity; }
+		get { return count > 0 ? Records[(next - count + Records.Length) % Records.Length].FrameTime : float.PositiveInfinity; }
 	}
 
 	/// <summary>Forgets the records after time, so that recording goes on from there.</summary>

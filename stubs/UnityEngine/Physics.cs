@@ -77,17 +77,7 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
         // The world box's corners, enclosed by an axis-aligned box.
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 e = size * 0.5f;
-                var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-                return b;
-            }
-        }
+        public override Bounds bounds { get { return new Bounds(center, size).Mapped(transform.TransformPoint); } }
     }
 
     public class SphereCollider : Collider
@@ -195,9 +185,7 @@ namespace UnityEngine
         /// <summary>The colliders whose boxes meet the box (its corners turned by orientation, then boxed along the axes).</summary>
         public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
         {
-            var box = new Bounds(center, Vector3.zero);
-            for (int i = 0; i < 8; i++)
-                box.Encapsulate(center + orientation * new Vector3((i & 1) == 0 ? -halfExtents.x : halfExtents.x, (i & 2) == 0 ? -halfExtents.y : halfExtents.y, (i & 4) == 0 ? -halfExtents.z : halfExtents.z));
+            Bounds box = new Bounds(Vector3.zero, halfExtents * 2f).Mapped(p => center + orientation * p);
             int n = 0;
             foreach (Collider c in LiveColliders())
             {

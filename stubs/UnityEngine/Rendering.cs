@@ -181,18 +181,7 @@ namespace UnityEngine
 
         /// <summary>The mesh's box in the object's space: a unit cube unless a mesh gives another.</summary>
         internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
-        public Bounds bounds
-        {
-            get
-            {
-                Bounds l = LocalBounds;
-                Vector3 e = l.extents;
-                var b = new Bounds(transform.TransformPoint(l.center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(transform.TransformPoint(l.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-                return b;
-            }
-        }
+        public Bounds bounds { get { return LocalBounds.Mapped(transform.TransformPoint); } }
     }
 
     public partial class MeshRenderer : Renderer { }

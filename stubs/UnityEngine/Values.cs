@@ -491,6 +491,14 @@ namespace UnityEngine
         public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
         public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
         public void Encapsulate(Bounds b) { Encapsulate(b.center - b.extents); Encapsulate(b.center + b.extents); }
+        // Not Unity's: the axis-aligned box around this box's centre and corners as map places them.
+        internal Bounds Mapped(Func<Vector3, Vector3> map)
+        {
+            var b = new Bounds(map(m_Center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+                b.Encapsulate(map(m_Center + new Vector3((i & 1) == 0 ? -m_Extents.x : m_Extents.x, (i & 2) == 0 ? -m_Extents.y : m_Extents.y, (i & 4) == 0 ? -m_Extents.z : m_Extents.z)));
+            return b;
+        }
         public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
         public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
         public bool Contains(Vector3 p)
