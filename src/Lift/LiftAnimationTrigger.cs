@@ -59,14 +59,9 @@ public class LiftAnimationTrigger : MonoBehaviour
 		}
 	}
 
-	static bool IsPlayerCar(Collider other)
-	{
-		return GameManager.Instance != null && GameManager.Instance.Vehicle != null && other.GetComponentInParent<Vehicle>() == GameManager.Instance.Vehicle;
-	}
-
 	void OnTriggerEnter(Collider other)
 	{
-		if (!IsPlayerCar(other))
+		if (!GameManager.IsPlayerVehicle(other))
 		{
 			return;
 		}
@@ -80,7 +75,7 @@ public class LiftAnimationTrigger : MonoBehaviour
 
 	void OnTriggerStay(Collider other)
 	{
-		if (!IsPlayerCar(other) || !triggerEnabled)
+		if (!GameManager.IsPlayerVehicle(other) || !triggerEnabled)
 		{
 			return;
 		}
@@ -96,7 +91,7 @@ public class LiftAnimationTrigger : MonoBehaviour
 
 	void OnTriggerExit(Collider other)
 	{
-		if (!IsPlayerCar(other))
+		if (!GameManager.IsPlayerVehicle(other))
 		{
 			return;
 		}

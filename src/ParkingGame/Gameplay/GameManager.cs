@@ -94,6 +94,12 @@ namespace ParkingGame.Gameplay
 			return "LevelsWon_" + gameMode;
 		}
 
+		/// <summary>Whether the collider belongs to the player's vehicle of the running level.</summary>
+		public static bool IsPlayerVehicle(Collider collider)
+		{
+			return Instance != null && Instance.Vehicle != null && collider.attachedRigidbody == Instance.Vehicle.Rigidbody;
+		}
+
 		void Awake()
 		{
 			Instance = this;

@@ -23,7 +23,7 @@ namespace ParkingGame.Traffic_v2
 
 		void OnTriggerEnter(Collider other)
 		{
-			if (IsPlayer(other))
+			if (GameManager.IsPlayerVehicle(other))
 			{
 				state = SignState.PlayerInZone;
 				lastSide = Side();
@@ -40,7 +40,7 @@ namespace ParkingGame.Traffic_v2
 
 		void OnTriggerExit(Collider other)
 		{
-			if (IsPlayer(other))
+			if (GameManager.IsPlayerVehicle(other))
 			{
 				state = SignState.Idle;
 			}
@@ -58,11 +58,6 @@ namespace ParkingGame.Traffic_v2
 				OnEndLineEnter();
 			}
 			lastSide = side;
-		}
-
-		static bool IsPlayer(Collider other)
-		{
-			return GameManager.Instance != null && GameManager.Instance.Vehicle != null && other.attachedRigidbody == GameManager.Instance.Vehicle.Rigidbody;
 		}
 
 		float Side()
