@@ -15,7 +15,11 @@ public class AudioManager : MonoBehaviour
 		{
 			if (instance == null)
 			{
-				instance = FindObjectOfType<AudioManager>() ?? new GameObject("AudioManager").AddComponent<AudioManager>();
+				instance = FindObjectOfType<AudioManager>();
+				if (instance == null)
+				{
+					instance = new GameObject("AudioManager").AddComponent<AudioManager>();
+				}
 			}
 			return instance;
 		}
@@ -27,7 +31,11 @@ public class AudioManager : MonoBehaviour
 	/// <summary>Plays the sound once, unless the game's sound is paused.</summary>
 	public void Play(Sound sound)
 	{
-		AudioSource source = GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>();
+		AudioSource source = GetComponent<AudioSource>();
+		if (source == null)
+		{
+			source = gameObject.AddComponent<AudioSource>();
+		}
 		if (!Pause && (int)sound < sounds.Length)
 		{
 			source.PlayOneShot(sounds[(int)sound]);

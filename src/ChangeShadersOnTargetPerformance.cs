@@ -111,7 +111,7 @@ public class ChangeShadersOnTargetPerformance : ChangeParametersOnTargetPerforma
 	void LevelLoaded()
 	{
 		UpdateGameObjectList();
-		changeShaders();
+		HandlePerformanceClassChanged();
 	}
 
 	/// <summary>

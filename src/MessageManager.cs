@@ -23,7 +23,11 @@ public class MessageManager : MonoBehaviour
 		{
 			if (instance == null)
 			{
-				instance = FindObjectOfType<MessageManager>() ?? new GameObject("MessageManager").AddComponent<MessageManager>();
+				instance = FindObjectOfType<MessageManager>();
+				if (instance == null)
+				{
+					instance = new GameObject("MessageManager").AddComponent<MessageManager>();
+				}
 			}
 			return instance;
 		}

@@ -19,7 +19,11 @@ public class PlayerInput : MonoBehaviour
 		{
 			if (instance == null)
 			{
-				instance = FindObjectOfType<PlayerInput>() ?? new GameObject("PlayerInput").AddComponent<PlayerInput>();
+				instance = FindObjectOfType<PlayerInput>();
+				if (instance == null)
+				{
+					instance = new GameObject("PlayerInput").AddComponent<PlayerInput>();
+				}
 			}
 			return instance;
 		}

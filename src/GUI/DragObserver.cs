@@ -19,7 +19,11 @@ public class DragObserver : MonoBehaviour
 		Instance = this;
 		if (Cam == null)
 		{
-			Cam = GetComponent<Camera>() ?? Camera.main;
+			Cam = GetComponent<Camera>();
+		}
+		if (Cam == null)
+		{
+			Cam = Camera.main;
 		}
 	}
 

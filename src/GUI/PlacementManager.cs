@@ -29,7 +29,11 @@ public class PlacementManager : MonoBehaviour
 		{
 			if (instance == null)
 			{
-				instance = FindObjectOfType<PlacementManager>() ?? new GameObject("PlacementManager").AddComponent<PlacementManager>();
+				instance = FindObjectOfType<PlacementManager>();
+				if (instance == null)
+				{
+					instance = new GameObject("PlacementManager").AddComponent<PlacementManager>();
+				}
 			}
 			return instance;
 		}

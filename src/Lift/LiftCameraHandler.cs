@@ -1,6 +1,6 @@
 /// <summary>
 /// Shows a lift's move through the lift camera: from above the lift while it moves, then from the arrival
-/// floor's place until the car leaves the lift.
+/// floor's place until the car leaves the lift. The arrival floor is switched on when the lift arrives.
 /// </summary>
 public class LiftCameraHandler
 {
@@ -9,6 +9,7 @@ public class LiftCameraHandler
 	readonly UnityEngine.Transform[] liftCameraPositions;
 	readonly UnityEngine.Transform aboveLiftCameraPosition;
 	readonly LiftCameraController controller;
+	readonly LiftFloorSwitcher floorSwitcher;
 	LiftLevelSequence sequence;
 
 	public LiftCameraHandler(UnityEngine.Transform[] liftCameraPositions, UnityEngine.Transform aboveLiftCameraPosition, LiftCameraController controller,
@@ -17,6 +18,7 @@ public class LiftCameraHandler
 		this.liftCameraPositions = liftCameraPositions;
 		this.aboveLiftCameraPosition = aboveLiftCameraPosition;
 		this.controller = controller;
+		this.floorSwitcher = floorSwitcher;
 		trigger.CarLeftCollider += () =>
 		{
 			if (!isWorking && sequence != null)
@@ -37,6 +39,10 @@ public class LiftCameraHandler
 	{
 		if (sequence != null)
 		{
+			if (floorSwitcher != null)
+			{
+				floorSwitcher.SwitchFloor(sequence.endFloor, true);
+			}
 			controller.TurnOn(liftCameraPositions[UnityEngine.Mathf.Clamp(sequence.endFloor, 0, liftCameraPositions.Length - 1)]);
 		}
 		isWorking = false;

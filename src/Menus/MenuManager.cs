@@ -44,6 +44,8 @@ public class MenuManager : MonoBehaviour
 	internal void Register(MenuWindow menu)
 	{
 		menus.Add(menu);
+		// A window wakes open, so it counts until it starts closing.
+		openMenus.Add(menu);
 	}
 
 	internal void Unregister(MenuWindow menu)

@@ -53,7 +53,11 @@ public class MRRadar : MonoBehaviour
 	/// </summary>
 	public GameObject RegisterTrafficCar(Transform car)
 	{
-		MRObjectDetectedOnRadar detected = car.GetComponent<MRObjectDetectedOnRadar>() ?? car.gameObject.AddComponent<MRObjectDetectedOnRadar>();
+		MRObjectDetectedOnRadar detected = car.GetComponent<MRObjectDetectedOnRadar>();
+		if (detected == null)
+		{
+			detected = car.gameObject.AddComponent<MRObjectDetectedOnRadar>();
+		}
 		detected.objectType = Radar3DObjectType.TrafficCar;
 		detected.updateRadarPosition = true;
 		RegisterObject(detected);

@@ -40,7 +40,11 @@ public class GameStateRecorder : MonoBehaviour
 		{
 			if (instance == null)
 			{
-				instance = FindObjectOfType<GameStateRecorder>() ?? new GameObject("GameStateRecorder").AddComponent<GameStateRecorder>();
+				instance = FindObjectOfType<GameStateRecorder>();
+				if (instance == null)
+				{
+					instance = new GameObject("GameStateRecorder").AddComponent<GameStateRecorder>();
+				}
 			}
 			return instance;
 		}

@@ -187,26 +187,21 @@ namespace Game.Tests
         public void TheComfortBarShowsThePointsOnlyInComfortLevels()
         {
             ComfortBar bar = null;
-            try
+            Scenes.RegisterGame(() =>
             {
-                GameConfigDataManager.Instance.Config.ScoringMode = ScoringMode.Comfort;
-                Scenes.RegisterGame(() =>
-                {
-                    var go = new GameObject("ComfortBar");
-                    go.SetActive(false);
-                    bar = go.AddComponent<ComfortBar>();
-                    bar.scores = go.AddComponent<exSpriteFont>();
-                    go.SetActive(true);
-                });
-                GameManager game = Scenes.PlayLevel();
-                Points().IncreasePoints(ComfortPoints.ComfortPointsType.Doors, 3f);
-                StandIn.Frame();
-                Assert.Equal("3", bar.scores.text);
-                GameConfigDataManager.Instance.Config.ScoringMode = ScoringMode.Normal;
-                game.RestartLevel();
-                Assert.False(bar.gameObject.activeSelf);
-            }
-            finally { GameConfigDataManager.Instance.Config.ScoringMode = ScoringMode.Normal; }
+                var go = new GameObject("ComfortBar");
+                go.SetActive(false);
+                bar = go.AddComponent<ComfortBar>();
+                bar.scores = go.AddComponent<exSpriteFont>();
+                go.SetActive(true);
+            });
+            GameManager game = Scenes.PlayLevel();
+            Points().IncreasePoints(ComfortPoints.ComfortPointsType.Doors, 3f);
+            StandIn.Frame();
+            Assert.Equal("3", bar.scores.text);
+            GameConfigDataManager.Instance.Config.ScoringMode = ScoringMode.Normal;
+            game.RestartLevel();
+            Assert.False(bar.gameObject.activeSelf);
         }
 
         [Fact]

@@ -21,7 +21,8 @@ namespace Game.Tests
             LiftCameraController.IsActive = false;
             // The game's plain singletons live as long as the program; every test starts a new program.
             foreach (Type t in new[] { typeof(InputManagement.InputManager), typeof(AndroidTools.AndroidQualityChangeManager), typeof(IAP.StoreManager),
-                typeof(Settings.GameSettings), typeof(ParkingGame.Scoring.LevelScoreDataManager), typeof(Garage.GarageConfigDataManager) })
+                typeof(Settings.GameSettings), typeof(ParkingGame.Scoring.LevelScoreDataManager), typeof(Garage.GarageConfigDataManager),
+                typeof(ParkingGame.GameConfiguration.GameConfigDataManager) })
                 t.GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 

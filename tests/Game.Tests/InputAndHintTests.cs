@@ -58,9 +58,12 @@ namespace Game.Tests
             Assert.Equal("Menu", remote.ProfileName);
             Assert.Equal(2, InputManager.ConnectedDevices.Count);
 
-            Scenes.RegisterGame(() => Gui.Menu("PauseMenu"));
+            Scenes.RegisterGame(() => { Gui.Menu("PauseMenu"); Gui.Menu("MissionDescription"); });
             GameManager game = Scenes.PlayLevel();
             MenuManager.Instance.CloseMenu("PauseMenu");
+            StandIn.Frame();
+            Assert.Equal("GamepadMenuProfile", pad.ProfileName);
+            MenuManager.Instance.CloseMenu("MissionDescription");
             StandIn.Frame();
             Assert.Equal("GamepadDrivingProfile", pad.ProfileName);
             Assert.Equal("Gameplay", remote.ProfileName);

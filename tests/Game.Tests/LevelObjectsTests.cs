@@ -15,6 +15,7 @@ namespace Game.Tests
             LiftFloorSwitcher floors = shaft.AddComponent<LiftFloorSwitcher>();
             floors.floors = new[] { new GameObject("Floor0"), new GameObject("Floor1") };
             floors.floors[0].SetActive(false);
+            floors.floors[1].SetActive(false);
             var go = new GameObject("Lift");
             go.SetActive(false);
             go.transform.parent = shaft.transform;
@@ -69,6 +70,7 @@ namespace Game.Tests
             Assert.Equal(4f, lift.transform.localPosition.y);
             Assert.Equal(5f, car.transform.position.y, 3);
             Assert.Equal(1, lift.currentFloor);
+            Assert.True(lift.GetComponentInParent<LiftFloorSwitcher>().floors[1].activeSelf);
             Assert.Equal(1, lift.currentSequenceNumber);
             Assert.False(lift.triggered);
             Assert.Equal(new Vector3(9f, 6f, 0f), liftCamera.transform.position);

@@ -25,7 +25,7 @@ namespace Game.Tests
             return pedestrian;
         }
 
-        PedestrianBehaviour Walker(System.Action extra = null)
+        PedestrianBehaviour Walker(System.Action extra = null, int pedestrians = 1)
         {
             TrafficCrossing crossing = null;
             Scenes.RegisterGame(() =>
@@ -47,14 +47,14 @@ namespace Game.Tests
                 Roads.Routes();
                 var manager = new GameObject("Pedestrians").AddComponent<PedestrianManager>();
                 manager.pedestrianTemplate = Template();
-                manager.maxPedestrians = 1;
+                manager.maxPedestrians = pedestrians;
                 extra?.Invoke();
             });
             GameManager game = Scenes.PlayLevel();
             game.Vehicle.Rigidbody.velocity = Vector3.forward * 0.2f;
             StandIn.Frames(2);
             game.Vehicle.Rigidbody.velocity = Vector3.zero;
-            return Object.FindObjectsOfType<PedestrianBehaviour>().Single();
+            return Object.FindObjectsOfType<PedestrianBehaviour>().First();
         }
 
         [Fact]
@@ -71,6 +71,15 @@ namespace Game.Tests
             Assert.Equal("Walk2", walker.CurrentGroup.name);
             Assert.True(walker.transform.position.z > 26f);
             Assert.Equal(0, Object.FindObjectsOfType<TrafficLineGroup>().First(g => g.name == "Walk").ObjectsOnGroup);
+        }
+
+        [Fact]
+        public void APedestrianSpawnedOnALanesLastPointIsCountedOnTheLaneItWalksOnto()
+        {
+            Walker(pedestrians: 3);
+            TrafficLineGroup[] groups = Object.FindObjectsOfType<TrafficLineGroup>();
+            Assert.Equal(2, groups.First(g => g.name == "Walk").ObjectsOnGroup);
+            Assert.Equal(1, groups.First(g => g.name == "Kerb").ObjectsOnGroup);
         }
 
         [Fact]

@@ -124,7 +124,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShadersOnTheMenusMaterialsAreSwappedForTheClass()
+        public void ShadersOnTheMenusMaterialsAreSwappedForTheDeviceBeforeTheClass()
         {
             StartUp("iPhone4,1");
             Material standard = null;
@@ -140,13 +140,13 @@ namespace Game.Tests
                 {
                     baseShader = Shader.Find("Standard"), mode = ChangeShadersOnTargetPerformance.StandardShaderMode.Cutout,
                     shaderQualityPair = new[] { new ChangeShadersOnTargetPerformance.ShaderQualityPair { devicePerformance = DevicePerformanceClass.Slow, changeToShader = Shader.Find("Mobile/Diffuse") } },
-                    shaderDeviceTypePair = new ChangeShadersOnTargetPerformance.ShaderDeviceTypePair[0]
+                    shaderDeviceTypePair = new[] { new ChangeShadersOnTargetPerformance.ShaderDeviceTypePair { deviceType = iOSDeviceType.iPhone4, changeToShader = Shader.Find("Transparent/Diffuse") } }
                 } };
                 go.SetActive(true);
             });
             UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
             StandIn.Frame();
-            Assert.Equal("Mobile/Diffuse", standard.shader.name);
+            Assert.Equal("Transparent/Diffuse", standard.shader.name);
         }
 
         [Fact]

@@ -51,7 +51,11 @@ namespace ParkingGame.Scoring
 			{
 				if (instance == null)
 				{
-					instance = FindObjectOfType<ComfortPoints>() ?? new GameObject("ComfortPoints").AddComponent<ComfortPoints>();
+					instance = FindObjectOfType<ComfortPoints>();
+					if (instance == null)
+					{
+						instance = new GameObject("ComfortPoints").AddComponent<ComfortPoints>();
+					}
 				}
 				return instance;
 			}

@@ -71,10 +71,10 @@ namespace ParkingGame.Traffic_v2
             PedestrianTransform.eulerAngles = data.cachedGlobalRotation;
             CurrentPoint = data;
             CurrentGroup = PedestrianManager.Instance.TrafficGroups[data.groupId];
-            GetNextPoint();
             // The group counter is raised here and must be matched by a decrease in
             // DisablePedestrian or on a group change.
             CurrentGroup.ObjectsOnGroup++;
+            GetNextPoint();
             if (NextPoint != null)
             {
                 Forward = _targetForward = (NextPoint.cachedGlobalPosition - CurrentPoint.cachedGlobalPosition).normalized;

@@ -6,9 +6,6 @@ namespace ParkingGame.Traffic_v2
 	public static class TrafficUtils
 	{
 		/// <summary>
-		/// Maps value from the range inMin..inMax onto outMin..outMax, clamped to the output range.
-		/// </summary>
-		/// <summary>
 		/// The list's items in a random order, as a new list.
 		/// </summary>
 		public static List<T> ShuffleList<T>(List<T> list)
@@ -42,6 +39,9 @@ namespace ParkingGame.Traffic_v2
 			return u * u * u * start + 3f * u * u * t * controlStart + 3f * u * t * t * controlEnd + t * t * t * end;
 		}
 
+		/// <summary>
+		/// Maps value from the range inMin..inMax onto outMin..outMax, clamped to the output range.
+		/// </summary>
 		public static float Range(float inMin, float inMax, float outMin, float outMax, float value)
 		{
 			return Mathf.Lerp(outMin, outMax, Mathf.InverseLerp(inMin, inMax, value));
