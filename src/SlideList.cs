@@ -33,7 +33,7 @@ public class SlideList : StoringMonoBehaviour
 	public Transform parent;
 	public bool scale;
 	public bool manuallySetFirstElement;
-	private bool hasEnoughElementsForMovement = true;
+	private bool hasEnoughElementsForMovement = false;
 
 	[Serializable]
 	public class ElementData
@@ -414,7 +414,7 @@ public class SlideList : StoringMonoBehaviour
 		int num2 = -1;
 		// Half the collider length along the slide axis. Elements outside the visible range are
 		// parked just past this edge, so they sit hidden at either end of the wheel.
-		float num3 = boxCollider.size[intAlignment] / 2f;
+		float num3 = BoxCol.size[intAlignment] / 2f;
 		float num4 = 0f;
 		const float minScaleFactor = 0.3f;
 		for (int i = 0; i < this.elements.Count; i++)
@@ -535,13 +535,13 @@ public class SlideList : StoringMonoBehaviour
 	private bool ElementShouldBeVisibleStart(int elementIndex, float elementPositionOffset, float elementScaleFactor)
 	{
 		float num = this.elementData[elementIndex].initialSize[this.intAlignment] / 2f * elementScaleFactor;
-		return this.elementData[elementIndex].currentLocalPosition[this.intAlignment] + elementPositionOffset + num + 0.1f >= -(this.boxCollider.size[this.intAlignment] / 2f);
+		return this.elementData[elementIndex].currentLocalPosition[this.intAlignment] + elementPositionOffset + num + 0.1f >= -(this.BoxCol.size[this.intAlignment] / 2f);
 	}
 
 	private bool ElementShouldBeVisibleEnd(int elementIndex, float elementPositionOffset, float elementScaleFactor)
 	{
 		float num = this.elementData[elementIndex].initialSize[this.intAlignment] / 2f;
-		return this.elementData[elementIndex].currentLocalPosition[this.intAlignment] + elementPositionOffset - num - 0.1f <= this.boxCollider.size[this.intAlignment] / 2f;
+		return this.elementData[elementIndex].currentLocalPosition[this.intAlignment] + elementPositionOffset - num - 0.1f <= this.BoxCol.size[this.intAlignment] / 2f;
 	}
 
 	private void CalculateMovementSpeed()
@@ -654,11 +654,11 @@ public class SlideList : StoringMonoBehaviour
 		{
 			if (snapMode == SnapMode.None)
 			{
-				if (this.elements.Count > 0 && movementBounds == ElementMovementBounds.Rotation)
+				if (this.elements.Count > 0)
 				{
 					ListElement listElement = this.elements[0];
 					ListElement listElement2 = this.elements[this.elements.Count - 1];
-					// Rotation only allows dragging when the span from the first to the last
+					// A free list only allows dragging when the span from the first to the last
 					// element, plus both of their sizes, is longer than the visible area.
 					float num = Mathf.Abs (listElement.transform.localPosition[this.intAlignment] - listElement2.transform.localPosition[this.intAlignment]) + listElement.Size[intAlignment] + listElement2.Size[intAlignment];
 					this.hasEnoughElementsForMovement = num > VisibleArea[intAlignment];
@@ -847,6 +847,7 @@ public class SlideList : StoringMonoBehaviour
 		this.desiredPosition[num] = num2;
 		this.elements.Clear();
 		this.elementData.Clear();
+		this.SetMovementBlock();
 		this.MoveElements();
 		this.OnListCleared();
 	}

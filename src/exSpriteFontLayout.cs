@@ -120,9 +120,9 @@ public class exSpriteFontLayout : MonoBehaviour
 				currentCharIndex++;
 			}
 			
-			// A word wider than MaxWidth still goes on a row of its own; on the first word this
-			// adds an empty row.
-			if (currentWidth + currentWordWidth > MaxWidth)
+			// A word wider than MaxWidth still goes on a row of its own; a row is broken only
+			// when it already holds a word.
+			if (currentWidth + currentWordWidth > MaxWidth && currentRow != string.Empty)
 			{
 				// Start a new line
 				rows.Add(currentRow);

@@ -16,7 +16,7 @@ public class DragObserver : MonoBehaviour
 
 	void Awake()
 	{
-		Instance = this;
+		SetInstance();
 		if (Cam == null)
 		{
 			Cam = GetComponent<Camera>();
@@ -25,6 +25,11 @@ public class DragObserver : MonoBehaviour
 		{
 			Cam = Camera.main;
 		}
+	}
+
+	protected virtual void SetInstance()
+	{
+		Instance = this;
 	}
 
 	ObserverCollider Under(Vector2 screenPosition)

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Places GUI elements on the screen: Cam is the GUI camera, the drag observer's, from the frame it is there;
+/// Places GUI elements on the screen: Cam is the GUI camera, the drag observer's, found when it is asked for;
 /// CameraLoaded tells the elements that waited for it.
 /// </summary>
 public class PlacementManager : MonoBehaviour
@@ -11,7 +11,19 @@ public class PlacementManager : MonoBehaviour
 
 	public event Action CameraLoaded;
 
-	public Camera Cam { get; private set; }
+	Camera cam;
+
+	public Camera Cam
+	{
+		get
+		{
+			if (cam == null)
+			{
+				FindCamera();
+			}
+			return cam;
+		}
+	}
 
 	public static float ScreenWidth
 	{
@@ -46,7 +58,7 @@ public class PlacementManager : MonoBehaviour
 
 	void Update()
 	{
-		if (Cam == null)
+		if (cam == null)
 		{
 			FindCamera();
 		}
@@ -56,7 +68,7 @@ public class PlacementManager : MonoBehaviour
 	{
 		if (DragObserver.Instance != null && DragObserver.Instance.Cam != null)
 		{
-			Cam = DragObserver.Instance.Cam;
+			cam = DragObserver.Instance.Cam;
 			if (CameraLoaded != null)
 			{
 				CameraLoaded();

@@ -98,7 +98,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFontLayoutWrapsWordsAtTheMaximumWidthAndShrinksPastTheRowLimit()
+        public void TheFontLayoutWrapsWordsAtTheMaximumWidthWithoutAnEmptyFirstRowAndShrinksPastTheRowLimit()
         {
             var go = new GameObject("Text");
             go.AddComponent<exSpriteFont>();
@@ -111,7 +111,8 @@ namespace Game.Tests
             Assert.Equal(3, layout.Rows);
             Assert.True(layout.SpriteFont.useMultiline);
             Assert.Equal(new Vector2(2f / 3f, 2f / 3f), layout.SetFontScale());
-            layout.text = "short";
+            layout.text = "Supercalifragilistic car";
+            Assert.Equal("Supercalifragilistic \ncar", layout.SpriteFont.text);
             Assert.Equal(Vector2.one, layout.SetFontScale());
         }
     }

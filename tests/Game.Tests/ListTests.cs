@@ -39,10 +39,10 @@ namespace Game.Tests
         }
 
         // A finger drags across the list by dx world units in steps of step units a frame.
-        static void Drag(float dx, float step)
+        static void Drag(float dx, float step, float y = 0f)
         {
             Camera cam = DragObserver.Instance.Cam;
-            Vector3 at = Vector3.zero;
+            Vector3 at = new Vector3(0f, y, 0f);
             StandIn.TouchDown(3, cam.WorldToScreenPoint(at));
             StandIn.Frame();
             for (float moved = 0f; Mathf.Abs(moved) < Mathf.Abs(dx) - 1E-4f; moved += step)
@@ -126,6 +126,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFreeListWithListBoundsDragsAndClampsAndAnEmptyListOrAWheelWithoutBlockersTakesADrag()
+        {
+            SlideList free = List(3, SlideList.SnapMode.None, SlideList.SlideMode.Together, SlideList.ElementMovementBounds.ListBounds);
+            SlideList empty = List(0, SlideList.SnapMode.CurrentPage, SlideList.SlideMode.Together, SlideList.ElementMovementBounds.Rotation, camera: false);
+            SlideList wheel = List(8, SlideList.SnapMode.None, SlideList.SlideMode.Wheel, SlideList.ElementMovementBounds.Rotation, camera: false);
+            empty.transform.position = new Vector3(0f, 6f, 0f);
+            wheel.transform.position = new Vector3(0f, -6f, 0f);
+            wheel.createBlockingColliders = wheel.matchColliderToVisibleArea = false;
+            wheel.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 0f);
+            foreach (SlideList list in new[] { free, empty, wheel }) list.gameObject.SetActive(true);
+            StandIn.Frame();
+            events.Clear();
+            // The free list runs from its first item's edge at the left (-1) to its last item's at the right (-19).
+            Assert.Equal(-1f, free.parent.localPosition.x);
+            Drag(-5f, -0.5f);
+            StandIn.RunFor(1f);
+            Assert.Equal(-6f, free.parent.localPosition.x, 3);
+            Assert.Equal("begin", events.First());
+            Drag(-30f, -1f);
+            StandIn.RunFor(1f);
+            Assert.Equal(-19f, free.parent.localPosition.x, 3);
+            Drag(-5f, -0.5f, 6f);
+            Drag(-4f, -0.5f, -6f);
+            StandIn.RunFor(1f);
+            Assert.Equal(-3.5f, wheel.elements.First(e => e.name == "Item1").transform.localPosition.x, 3);
+        }
+
+        [Fact]
         public void ListClippingWritesTheListsRectangleIntoItsMaterialsWhenItChanges()
         {
             SlideList list = List(1, SlideList.SnapMode.CurrentPage, SlideList.SlideMode.Together, SlideList.ElementMovementBounds.ListBounds);
@@ -161,8 +189,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThePluginGuiListIsFilledInHierarchyOrderAndStretchedToTheScreen()
+        public void ThePluginGuiListIsFilledInHierarchyOrderAndStretchedToItsOwnScreen()
         {
+            // The game's GUI and the plug-in GUI each keep their own drag observer; the placement manager, awake
+            // before either, takes the game's camera when it is asked for it.
+            new GameObject("Placement").AddComponent<PlacementManager>();
+            Camera gui = Gui.Camera();
             var cam = new GameObject("PMGUICamera").AddComponent<Camera>();
             cam.orthographic = true;
             cam.orthographicSize = 5f;
@@ -180,9 +212,11 @@ namespace Game.Tests
                 item.transform.parent = manager.transform;
                 new GameObject("Icon").AddComponent<MeshRenderer>().transform.parent = item.transform;
             }
+            Assert.Same(gui, PlacementManager.Instance.Cam);
             manager.SetActive(true);
             StandIn.Frame();
             Assert.Equal(5f * 1280f / 720f * 2f - 2f, list.VisibleArea.x, 3);
+            Assert.Same(gui, DragObserver.Instance.Cam);
             Assert.Equal(new[] { "B", "A" }, list.elements.Select(e => e.name));
             Assert.Equal(list.VisibleArea.x, list.elements[1].transform.localPosition.x, 3);
             Assert.Equal(Vector2.one, list.elements[0].Size);
