@@ -22,8 +22,14 @@ public class DynamicDpad : MonoBehaviour
 
     Camera View { get { return cam != null ? cam : Camera.main; } }
 
-    /// <summary>The d-pad's centre in the world, at depth z from the camera.</summary>
-    public Vector3 GetWorld(float z) { return View.ScreenToWorldPoint(new Vector3(center.x, center.y, z)); }
+    /// <summary>The world point under the d-pad's centre on the screen, at world z.</summary>
+    public Vector3 GetWorld(float z) { return AtWorldZ(center, z); }
 
-    public Vector3 GetKnobWorld(float z) { return View.ScreenToWorldPoint(new Vector3(knob.x, knob.y, z)); }
+    public Vector3 GetKnobWorld(float z) { return AtWorldZ(knob, z); }
+
+    Vector3 AtWorldZ(Vector2 screen, float z)
+    {
+        Ray ray = View.ScreenPointToRay(screen);
+        return ray.GetPoint((z - ray.origin.z) / ray.direction.z);
+    }
 }

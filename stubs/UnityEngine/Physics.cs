@@ -255,18 +255,23 @@ namespace UnityEngine
             s_Touching.UnionWith(now);
         }
 
-        // A body under gravity that touches a kinematic body's solid colliders moves with it, as standing on a lift
-        // platform would carry it.
+        // A body under gravity that touches a kinematic body's solid colliders, where the body stood before its move
+        // or where it stands now, moves with it, as standing on a lift platform would carry it.
         static void CarryRiders(List<Rigidbody> bodies)
         {
             foreach (Rigidbody k in bodies.Where(b => b.isKinematic))
             {
                 if (s_Kinematic.TryGetValue(k, out Vector3 last) && last != k.position)
                 {
+                    Vector3 moved = k.position - last;
                     List<Collider> platform = k.GetComponentsInChildren<Collider>().Where(c => c.Live && !c.isTrigger && c.attachedRigidbody == k).ToList();
-                    foreach (Rigidbody rider in bodies.Where(b => !b.isKinematic && b.useGravity))
-                        if (rider.GetComponentsInChildren<Collider>().Any(c => c.Live && !c.isTrigger && platform.Any(p => p.Overlaps(c))))
-                            rider.transform.position += k.position - last;
+                    List<Rigidbody> riders = bodies.Where(b => !b.isKinematic && b.useGravity).ToList();
+                    Func<Rigidbody, bool> touches = rider => rider.GetComponentsInChildren<Collider>().Any(c => c.Live && !c.isTrigger && platform.Any(p => p.Overlaps(c)));
+                    k.position = last;
+                    List<Rigidbody> before = riders.Where(touches).ToList();
+                    k.position = last + moved;
+                    foreach (Rigidbody rider in riders.Where(r => before.Contains(r) || touches(r)).ToList())
+                        rider.transform.position += moved;
                 }
                 s_Kinematic[k] = k.position;
             }

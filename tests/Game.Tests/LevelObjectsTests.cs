@@ -83,6 +83,7 @@ namespace Game.Tests
             car.transform.position = new Vector3(0f, 5f, 0f);
             StandIn.RunFor(4f);
             Assert.Equal(-1f, lift.transform.localPosition.y);
+            Assert.Equal(0f, car.transform.position.y, 3);
             Assert.Equal(0, lift.currentSequenceNumber);
         }
 

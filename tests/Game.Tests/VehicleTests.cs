@@ -98,7 +98,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDpadAppearsUnderTheFingerAndItsKnobFollowsWithinItsRadius()
+        public void TheDpadAppearsUnderTheFingerAtItsOwnDepthAndItsKnobFollowsWithinItsRadius()
         {
             Camera cam = Gui.Camera();
             var go = new GameObject("Dpad");
@@ -119,6 +119,9 @@ namespace Game.Tests
             Assert.True(render.dpad.activeSelf);
             Assert.Equal(cam.ScreenToWorldPoint(new Vector3(200f, 200f, 0f)).x, render.dpad.transform.position.x, 3);
             Assert.Equal(cam.ScreenToWorldPoint(new Vector3(300f, 200f, 0f)).x, render.dpadKnob.transform.position.x, 3);
+            StandIn.Frames(3);
+            Assert.Equal(0f, render.dpad.transform.position.z);
+            Assert.Equal(0f, render.dpadKnob.transform.position.z);
             StandIn.TouchUp(1);
             StandIn.Frames(2);
             Assert.False(render.dpadKnob.activeSelf);
