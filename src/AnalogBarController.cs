@@ -500,21 +500,22 @@ public class AnalogBarController : MonoBehaviour
 
 	/// <summary>
 	/// Input is clamped to -1..1. A negative value fills the red bar and a positive one fills the
-	/// green bar.
+	/// green bar, along x for a horizontal bar and along y otherwise.
 	/// </summary>
 	void UpdateRigidVelocityOnBars(float value)
 	{
 	    value = Mathf.Clamp(value, -1, 1);
+	    int axis = type == AnalogBarControllerType.horizontal ? 0 : 1;
 
 	    if (value < 0f)
 	    {
-            barRedTargetScale.y = -value;
-            barGreenTargetScale.y = 0;
+            barRedTargetScale[axis] = -value;
+            barGreenTargetScale[axis] = 0;
         }
         else
 	    {
-            barRedTargetScale.y = 0;
-            barGreenTargetScale.y = value;
+            barRedTargetScale[axis] = 0;
+            barGreenTargetScale[axis] = value;
         }
 
         barRedParent.localScale   = barRedTargetScale;

@@ -31,6 +31,7 @@ public class Pedal : InputControll
 	public void HandleColliderTouchUp (ObserverTouch touch)
 	{
 		this.targetValue = 0f;
+		this.animationValue = 0f;
 		this.Value = 0f;
 		
 		// Release snaps the pedal back and zeroes the value at once, while pressing eases in

@@ -20,6 +20,15 @@ public class Vehicle : MonoBehaviour
         }
     }
 
+    public event Action<Transform> CheckpointTriggerExited;
+    public void OnCheckpointTriggerExited(Transform trigger)
+    {
+        if (CheckpointTriggerExited != null)
+        {
+            CheckpointTriggerExited(trigger);
+        }
+    }
+
     public event Action<Transform> EndGameTriggerEntered;
     public void OnEndGameTriggerEntered(Transform trigger)
     {
@@ -244,7 +253,7 @@ public class Vehicle : MonoBehaviour
             {
                 CorrectApproachAngle = false;
                 StopCoroutine("CheckpointAgain");
-                OnEndGameTriggerExited(collider.transform);
+                OnCheckpointTriggerExited(collider.transform);
             }
         }
     }

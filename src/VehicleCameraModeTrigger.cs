@@ -34,7 +34,7 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
             }
 
             CameraSettingsManager.Instance.CarCamera.cameraMode = cameraModeInside;
-            activeTriggersCount++;
+            if (!isActive) activeTriggersCount++;
             isActive = true;
         }
     }
@@ -44,8 +44,9 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
         if (CameraSettingsManager.Instance != null && CameraSettingsManager.Instance.CarCamera != null)
         {
             // Only leaving the last overlapping trigger restores the default, so moving between
-            // overlapping triggers keeps the inside mode.
-            activeTriggersCount--;
+            // overlapping triggers keeps the inside mode. A trigger already reset on restart is
+            // no longer counted.
+            if (isActive) activeTriggersCount--;
 
             if (activeTriggersCount == 0)
             {

@@ -49,7 +49,9 @@ public class VehicleEffectsManager : MonoBehaviour
     {
         if (IsCollisionValid(obj))
         {
-            // Validity is checked now, but the effect plays and is logged on the next frame.
+            // The hit is logged now, so a second hit in the same frame is rejected; the effect
+            // plays on the next frame.
+            collisions.Add(new CollisionLog(){time = Time.time, position = obj.contacts[0].point});
             StartCoroutine(WaitAndPlay(obj));
         }
     }
@@ -91,7 +93,6 @@ public class VehicleEffectsManager : MonoBehaviour
             effect.transform.position = obj.contacts[0].point + Vector3.up;
             
             effect.Play();
-            collisions.Add(new CollisionLog(){time = Time.time, position = obj.contacts[0].point});
         }
     }
 

@@ -63,7 +63,11 @@ namespace Game.Tests
             PedestrianBehaviour walker = Walker();
             Assert.Equal("Walk", walker.CurrentGroup.name);
             Assert.Equal(1, walker.CurrentGroup.ObjectsOnGroup);
-            StandIn.RunFor(9f);
+            StandIn.RunFor(4f);
+            float z = walker.transform.position.z;
+            StandIn.RunFor(1f);
+            Assert.Equal(walker.maxMoveSpeed, walker.transform.position.z - z, 1);
+            StandIn.RunFor(4f);
             Assert.Equal("Kerb", walker.CurrentGroup.name);
             Assert.Equal(0f, walker.Velocity);
             Assert.False(walker.Controller.GetBool("Move"));

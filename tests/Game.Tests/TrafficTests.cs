@@ -147,15 +147,42 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OptionalPointsNearThePlayerGetCarsThatArePooledOnceThePlayerIsFarAway()
+        public void ATriggeredCarWaitsForItsTriggerEachTimeItStartsItsLoop()
+        {
+            PlayWithTraffic(() =>
+            {
+                TrafficLineGroup loopRoad = Roads.Lane("Loop", PointType.Traffic, Straight(30f, 0f, 40f));
+                TrafficRoute route = Roads.Route(RouteType.Predefined, RoadEndAction.Loop, new[] { loopRoad }, Roads.Spawn(0));
+                route.Triggered = true;
+                Roads.Routes(route);
+            });
+            TrafficCarBehaviour car = manager.activeTrafficCars.Single();
+            var loops = 0;
+            ((RouteWrapperTraffic_v2)car.RouteWrapper).onPathEnd += (c, route, spawn) => loops++;
+            StandIn.RunFor(2f);
+            Assert.True(car.transform.position.z < 0.5f);
+            manager.GroupTriggered(((RouteWrapperTraffic_v2)car.RouteWrapper).GetCurrentGroup().points[0].groupId);
+            Assert.True(StandIn.RunUntil(() => loops == 1, 3000));
+            StandIn.RunFor(2f);
+            Assert.False(car.Triggered);
+            Assert.True(car.transform.position.z < 0.5f);
+        }
+
+        [Fact]
+        public void OptionalPointsNearThePlayerButNotBesideATrailerGetCarsThatArePooledOnceThePlayerIsFarAway()
         {
             PlayWithTraffic(() =>
             {
                 TrafficLineGroup road = Roads.Lane("Road", PointType.Traffic, Straight(40f, -100f, 100f, 10f));
                 Roads.Routes(Roads.Route(RouteType.Inteligent, RoadEndAction.Despawn, new[] { road },
                     Roads.Spawn(2, SpawnType.Optional), Roads.Spawn(10, SpawnType.Optional), Roads.Spawn(18, SpawnType.Optional)));
+                var trailer = new GameObject("Trailer") { tag = "Trailer" };
+                trailer.transform.position = new Vector3(40f, 0f, 0f);
+                trailer.AddComponent<Rigidbody>();
+                trailer.AddComponent<Vehicle>();
             }, pool: 3);
-            Assert.Equal(3, manager.activeTrafficCars.Count);
+            Assert.Equal(2, manager.activeTrafficCars.Count);
+            Assert.DoesNotContain(manager.activeTrafficCars, c => Mathf.Abs(c.transform.position.z) < 1f);
             GameManager.Instance.Vehicle.transform.position = new Vector3(0f, 0f, 600f);
             StandIn.RunFor(3f);
             Assert.Empty(manager.activeTrafficCars);

@@ -101,6 +101,7 @@ namespace Game.Tests
             GameManager game = Scenes.PlayLevel();
             var events = new List<string>();
             game.Vehicle.CheckpointTriggerEntered += t => events.Add("checkpoint " + t.name);
+            game.Vehicle.CheckpointTriggerExited += t => events.Add("checkpoint out " + t.name);
             game.Vehicle.EndGameTriggerEntered += t => events.Add("zone in " + t.name);
             game.Vehicle.EndGameTriggerExited += t => events.Add("out " + t.name);
             game.Vehicle.VehicleCollision += c => events.Add("hit " + c.gameObject.name);
@@ -108,7 +109,7 @@ namespace Game.Tests
             StandIn.RunFor(1.2f);
             Assert.True(game.Vehicle.CorrectApproachAngle);
             StandIn.RunFor(1.8f);
-            Assert.Equal(new[] { "checkpoint Checkpoint", "out Checkpoint", "zone in ParkingZone", "hit Wall", "out ParkingZone" }, events);
+            Assert.Equal(new[] { "checkpoint Checkpoint", "checkpoint out Checkpoint", "zone in ParkingZone", "hit Wall", "out ParkingZone" }, events);
         }
 
         internal static CarCameras CameraRig()
@@ -154,6 +155,13 @@ namespace Game.Tests
             StandIn.RunUntil(() => game.Vehicle.transform.position.z > 15.5f, 300);
             Assert.Equal(CarCameras.CameraMode.TargetRelative, cam.cameraMode);
             StandIn.RunUntil(() => game.Vehicle.transform.position.z > 18f, 300);
+            Assert.Equal(CarCameras.CameraMode.Free, cam.cameraMode);
+            Scenes.DriveTo(game.Vehicle, 8f, -5f);
+            Assert.Equal(CarCameras.CameraMode.TargetRelative, cam.cameraMode);
+            game.RestartLevel();
+            StandIn.Frames(3);
+            Assert.Equal(CarCameras.CameraMode.Free, cam.cameraMode);
+            Scenes.DriveTo(game.Vehicle, 18f);
             Assert.Equal(CarCameras.CameraMode.Free, cam.cameraMode);
         }
 

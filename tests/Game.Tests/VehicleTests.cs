@@ -46,6 +46,7 @@ namespace Game.Tests
             StandIn.Frame();
             Assert.Equal(0f, PlayerInput.Instance.Throttle);
             Assert.Equal(1f, PlayerInput.Instance.Brakes);
+            Assert.Equal(Vector2.one, gas.GetComponentInChildren<exSprite>().scale);
             StandIn.RunFor(3f);
             Assert.True(car.Velocity < 0.1f);
             Assert.True((gas.GetComponentInChildren<exSprite>().scale - Vector2.one).sqrMagnitude < 1E-3f);
@@ -55,6 +56,7 @@ namespace Game.Tests
         public void TheSteeringWheelAndTheAnalogueBarTurnTouchesIntoValues()
         {
             GameObject wheel = null, bar = null;
+            AnalogBarController steerBar = null;
             Scenes.RegisterGame(() =>
             {
                 Gui.Camera();
@@ -74,6 +76,15 @@ namespace Game.Tests
                 analog.barGreenParent = new GameObject("Green").transform;
                 wheel.SetActive(true);
                 bar.SetActive(true);
+                var steerGo = Gui.Touchable("SteerBar", new Vector3(0f, 6f, 0f), typeof(ObserverCollider));
+                steerBar = steerGo.AddComponent<AnalogBarController>();
+                steerBar.type = AnalogBarController.AnalogBarControllerType.horizontal;
+                steerBar.showRigidVelocityOnBars = true;
+                steerBar.leverTrans = new GameObject("SteerLever").transform;
+                steerBar.leverTrans_MAX = new GameObject("SteerLeverMax").transform;
+                steerBar.barRedParent = new GameObject("SteerRed").transform;
+                steerBar.barGreenParent = new GameObject("SteerGreen").transform;
+                steerGo.SetActive(true);
             }, drivable: true);
             Scenes.PlayLevel();
             StandIn.TouchDown(1, Screen(new Vector3(-8f, 3f, 0f)));
@@ -81,6 +92,8 @@ namespace Game.Tests
             StandIn.TouchMove(1, Screen(new Vector3(-2f, 0f, 0f)));
             StandIn.Frames(30);
             Assert.InRange(PlayerInput.Instance.Steer, 0.1f, 0.2f);
+            Assert.Equal(PlayerInput.Instance.Steer, steerBar.barGreenParent.localScale.x, 3);
+            Assert.Equal(1f, steerBar.barGreenParent.localScale.y);
             StandIn.TouchUp(1);
             StandIn.RunFor(1f);
             Assert.Equal(0f, PlayerInput.Instance.Steer);

@@ -186,6 +186,12 @@ namespace ParkingGame.Traffic_v2
 				_canvasRenderer.Clear();
 		}
 
+		private void OnDestroy()
+		{
+			if (TrafficGPS.Instance != null)
+				TrafficGPS.Instance.onPatchChanged -= UpdatePath;
+		}
+
 		private void OnEnable()
 		{
 			// _vericles is null until Awake has run, so this skips the rebuild if OnEnable comes

@@ -74,6 +74,7 @@ namespace ParkingGame.Traffic_v2
             // The group counter is raised here and must be matched by a decrease in
             // DisablePedestrian or on a group change.
             CurrentGroup.ObjectsOnGroup++;
+            NextGroup = -1;
             GetNextPoint();
             if (NextPoint != null)
             {
@@ -201,9 +202,8 @@ namespace ParkingGame.Traffic_v2
 
         private void UpdatePosition()
         {
-            // Movement uses the fixed timestep even though it runs in Update, so speed depends on
-            // frame rate.
-            PedestrianRigidbody.position += Velocity > 0.8f != true ? Vector3.zero : Forward * Time.fixedDeltaTime * maxMoveSpeed;
+            // Movement runs in Update, so it is scaled by the frame's time.
+            PedestrianRigidbody.position += Velocity > 0.8f != true ? Vector3.zero : Forward * Time.deltaTime * maxMoveSpeed;
             PedestrianPosition = PedestrianTransform.position;
             // A waypoint counts as reached within 1 m, since the squared distance is below 1.
             if (NextPoint != null && Vector3.SqrMagnitude(PedestrianPosition - NextPoint.cachedGlobalPosition) < 1)

@@ -299,7 +299,7 @@ namespace ParkingGame.Traffic_v2
 
             RouteWrapper.lastCrossing = null;
             TriggeredStart = triggered;
-            triggered = false;
+            Triggered = false;
 
             Braking = false;
             CurrentSteeringAngle = 0f;
@@ -374,12 +374,12 @@ namespace ParkingGame.Traffic_v2
         public void InitAfterTimeRewind()
         {
             CarPosition = CarTransform.position;
+            _pathPositionDelta = 0f;
+
             if (Initialized)
             {
                 CalculateAheadPoint();
             }
-
-            _pathPositionDelta = 0f;
 
             CarRigidbody.drag = !Crashed ? 0.1f : 0.5f;
         }
@@ -439,7 +439,7 @@ namespace ParkingGame.Traffic_v2
                             case TransitionType.CurveBezier3:
                                 interpolatedPosition = TrafficUtils.Bezier3(Route[index].cachedGlobalPosition,
                                     Route[index + 1].cachedGlobalPosition, Route[index].cachedGlobalPosition + Route[index + 1].curvePoint2,
-                                    Route[index + 1].position + Route[index + 1].curvePoint1, t - index);
+                                    Route[index + 1].cachedGlobalPosition + Route[index + 1].curvePoint1, t - index);
                                 break;
                             case TransitionType.Linear:
                                 break;

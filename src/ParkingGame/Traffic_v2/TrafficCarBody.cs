@@ -46,6 +46,13 @@ namespace ParkingGame.Traffic_v2
 
         private void Update()
         {
+            // A car that crashes while already off screen starts its off-screen time here.
+            if (_car.Crashed && despawnAfterCrash && !visible && _saveTime)
+            {
+                _saveTime = false;
+                _invisibleStartTime = GameManager.Instance.ElapsedTime;
+            }
+
             if (_car.Crashed && despawnAfterCrash &&
                 GameManager.Instance.ElapsedTime >= _invisibleStartTime + invisibleTime && !_saveTime)
             {

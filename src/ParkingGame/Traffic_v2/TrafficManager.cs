@@ -513,11 +513,10 @@ namespace ParkingGame.Traffic_v2
 																GameManager.Instance.Trailers[j].transform.position) <
 							Mathf.Pow(spawnOptionalCarsFromDinstance + spawnOptionalCarsRange, 2))
 					{
-						// The trailer check keeps a point only when it falls inside both local
-						// limits of a trailer in range; a point that passes either limit blocks
-						// the spawn.
-						if (!(Mathf.Abs(GameManager.Instance.Trailers[j].transform.InverseTransformPoint(list[i].data.cachedGlobalPosition).x) > minXSpawnDistance) &&
-							!(Mathf.Abs(GameManager.Instance.Trailers[j].transform.InverseTransformPoint(list[i].data.cachedGlobalPosition).z) > minZSpawnDistance)) continue;
+						// As for the player, a point is kept when it passes either local limit of a
+						// trailer in range; a point inside both limits blocks the spawn.
+						if (Mathf.Abs(GameManager.Instance.Trailers[j].transform.InverseTransformPoint(list[i].data.cachedGlobalPosition).x) > minXSpawnDistance ||
+							Mathf.Abs(GameManager.Instance.Trailers[j].transform.InverseTransformPoint(list[i].data.cachedGlobalPosition).z) > minZSpawnDistance) continue;
 						spawn = false;
 						break;
 					}
@@ -688,8 +687,8 @@ namespace ParkingGame.Traffic_v2
 					}
 				}
 				i++;
-				// Wraps at Count - 1, so the last point of each shuffle is never checked.
-				if (i >= spawns.Count - 1)
+				// Wraps after the last point, then reshuffles.
+				if (i >= spawns.Count)
 				{
 					i = 0;
 					yield return null;
@@ -750,9 +749,8 @@ namespace ParkingGame.Traffic_v2
 			if (CameraSettingsManager.Instance.CurrentCamType == Cameras.CameraType.Cabin) cameraToCheck = CameraSettingsManager.Instance.CabCamera;
 			else cameraToCheck = CameraSettingsManager.Instance.CarCamera.camera;
 			Vector3 vpos = cameraToCheck.WorldToViewportPoint(pos);
-			// Only the x and y viewport bounds are checked, so points behind the camera can also
-			// count as in view.
-			return vpos.x > 0f && vpos.x < 1f && vpos.y > 0f && vpos.y < 1f;
+			// A point counts as in view inside the viewport bounds and in front of the camera.
+			return vpos.x > 0f && vpos.x < 1f && vpos.y > 0f && vpos.y < 1f && vpos.z > 0f;
 		}
 
 		#endregion
