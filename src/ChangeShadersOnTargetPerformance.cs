@@ -95,8 +95,10 @@ public class ChangeShadersOnTargetPerformance : ChangeParametersOnTargetPerforma
 		}
 	}
 
-	void OnDestroy()
+	protected override void OnDestroy()
 	{
+		base.OnDestroy();
+		UnitySceneManager.LoadSceneFinished -= HandleLoadSceneFinished;
 		if(GameManager.Instance!=null)
 		{
 			GameManager.Instance.LevelLoaded -= HandleLevelLoaded;

@@ -28,6 +28,12 @@ public class ConcordeEngineSmog : MonoBehaviour
 		ParkingGame.Gameplay.GameManager.Instance.GameStarted += HandleGameStarted;
 	}
 
+	void OnDestroy ()
+	{
+		if (ParkingGame.Gameplay.GameManager.Instance != null)
+			ParkingGame.Gameplay.GameManager.Instance.GameStarted -= HandleGameStarted;
+	}
+
 	void HandleGameStarted ()
 	{
 		isShow = true;

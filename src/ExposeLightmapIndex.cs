@@ -6,6 +6,9 @@ public class ExposeLightmapIndex : MonoBehaviour {
 	public int lightmapIndex =  -1;
 	public Vector4 lightmapOffset;
 	public Renderer thisRenderer;
+	// The values last seen on both sides, so a change on either side can be told apart.
+	int syncedIndex;
+	Vector4 syncedOffset;
 
 	
 	public Vector4 RendererScaleOffset
@@ -26,29 +29,33 @@ public class ExposeLightmapIndex : MonoBehaviour {
 		thisRenderer = GetComponent<Renderer>();
 		lightmapIndex = thisRenderer.lightmapIndex;
 		lightmapOffset = RendererScaleOffset;
+		syncedIndex = lightmapIndex;
+		syncedOffset = lightmapOffset;
 	}
 	
 	// Update is called once per frame
 	void Update () {
 		if(thisRenderer != null)
 		{
-			// The inspector value wins when it differs; otherwise the renderer's value is copied
-			// back, so edits flow both ways.
-			if(lightmapIndex != thisRenderer.lightmapIndex)
+			// An inspector edit is written to the renderer; a change on the renderer's side, as
+			// after a bake, is copied back, so edits flow both ways.
+			if(lightmapIndex != thisRenderer.lightmapIndex && thisRenderer.lightmapIndex == syncedIndex)
 			{
 				thisRenderer.lightmapIndex = lightmapIndex;	
 			} else
 			{
 				lightmapIndex = thisRenderer.lightmapIndex;	
 			}
+			syncedIndex = lightmapIndex;
 			
-			if(lightmapOffset != RendererScaleOffset)
+			if(lightmapOffset != RendererScaleOffset && RendererScaleOffset == syncedOffset)
 			{
 				RendererScaleOffset = lightmapOffset;	
 			} else
 			{
 				lightmapOffset = RendererScaleOffset;
 			}
+			syncedOffset = lightmapOffset;
 		}
 		
 	}

@@ -388,6 +388,7 @@ public class InGameLift : MonoBehaviour
 	/// </summary>
 	void GameManager_Instance_LevelLoaded()
 	{
+		int floorBeforeReset = currentFloor;
 		ResetValues();
 		liftManager = LiftLevelManager.Instance;
 		if (liftSupportsCamera && LiftCameraController.Instance != null)
@@ -406,8 +407,8 @@ public class InGameLift : MonoBehaviour
 
 		if (myConfig == null)
 		{
-			// The check compares against 0, not defaultFloor.
-			if (currentFloor != 0)
+			// A lift left on another floor goes back to its default floor.
+			if (floorBeforeReset != defaultFloor)
 			{
 				ReturnToStartingPosition();
 			}

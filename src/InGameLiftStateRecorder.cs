@@ -93,7 +93,8 @@ public class InGameLiftStateRecorder : IntervalFrameRecorder<InGameLiftRecord> {
 
 	public override void StopRewind (float time)
 	{
-		recordedAnimation.PlayAnimationAfterRewind ();
+		if (recordedAnimation != null)
+			recordedAnimation.PlayAnimationAfterRewind ();
 	}
 
 	/// <summary>

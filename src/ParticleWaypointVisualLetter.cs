@@ -72,12 +72,12 @@ public class ParticleWaypointVisualLetter : WaypointVisual
 		}
 		
 		// An unset default color means all-zero; only then is it taken from the first recorded
-		// material, and Color is seeded with it.
+		// material. Color is seeded with the default either way.
 		if(defaultColor == default(Color) && defaultColors.Count > 0)
 		{
 			defaultColor = defaultColors.Values.First();
-			color = defaultColor;
 		}
+		color = defaultColor;
 	}
 	/// <summary>
 	/// Gets or sets the "Size" attribute (inherited abstract member)

@@ -83,6 +83,7 @@ namespace AndroidTools
 		void SetupStandardValues()
 		{
 			minFPSToChangeQuality = 35;
+			minFPSToMediumQuality = 45;
 			mediumQualityName = 3;
 			slowQualityName = 0;
 			doFPSMesurement = false;

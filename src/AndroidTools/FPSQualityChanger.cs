@@ -153,6 +153,7 @@ namespace AndroidTools
             // average.
             yield return StartCoroutine(WaitForSecondsRealTime(2));
 
+            ResetCount();
             StartCoroutine(FPS());
 
             yield return StartCoroutine(WaitForSecondsRealTime(1));
@@ -199,6 +200,7 @@ namespace AndroidTools
             yield return StartCoroutine(WaitForSecondsRealTime(2));
 
             mesureFPS = true;
+            ResetCount();
 
             StartCoroutine(FPS());
 

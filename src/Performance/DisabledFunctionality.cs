@@ -35,10 +35,11 @@ namespace Performance
 
 		public string GetParam(string parameterName)
 		{
-			string param;
-			// Returns null for a missing name; parameters itself must not be null, which the
-			// parsers leave it as when no parameters follow the name.
-			this.parameters.TryGetValue(parameterName, out param);
+			string param = null;
+			// Returns null for a missing name, and when no parameters followed the name, which
+			// the parsers leave as a null dictionary.
+			if (this.parameters != null)
+				this.parameters.TryGetValue(parameterName, out param);
 			return param;
 		}
 	}

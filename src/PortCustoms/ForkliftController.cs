@@ -84,7 +84,7 @@ namespace PortCustoms
             {
                 foreach (MeshRenderer mesh in meshRendererList)
                 {
-                    mesh.enabled = hidden;
+                    mesh.enabled = false;
                 }
                 hidden = true;
             }

@@ -367,6 +367,7 @@ namespace PortCustoms
             // below are cleared.
             if (isRandomMoving)
             {
+                TriggerStopWaitForRandTime();
                 randomCoroutine = RandomTimeAnimator();
                 StartCoroutine(randomCoroutine);
             }

@@ -24,6 +24,7 @@ namespace Game.Tests
                 typeof(Settings.GameSettings), typeof(ParkingGame.Scoring.LevelScoreDataManager), typeof(Garage.GarageConfigDataManager),
                 typeof(ParkingGame.GameConfiguration.GameConfigDataManager) })
                 t.GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            typeof(UnitySceneManager).GetField("LoadSceneFinished", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         // A script's exception is logged, as Unity does; a test fails on one all the same.

@@ -111,6 +111,26 @@ namespace Game.Tests
             Assert.Equal(DevicePerformanceClass.Slow, DevicePerformance.Instance.PerformanceClass);
         }
 
+        [Fact]
+        public void TheGameTestSkipsTheLoadAndAMiddlingFrameRateGivesTheMediumClass()
+        {
+            PlayerPrefs.SetInt("FirstRunFPSCheck", (int)FirstRunState.FirstRun);
+            StartUp(4096);
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("Quality").AddComponent<FPSQualityChanger>());
+            Scenes.RegisterGame();
+            try
+            {
+                StandIn.DefaultDeltaTime = 1f / 4f;
+                Scenes.PlayLevel();
+                StandIn.RunFor(2f);
+                StandIn.DefaultDeltaTime = 1f / 40f;
+                StandIn.RunFor(2f);
+            }
+            finally { StandIn.DefaultDeltaTime = 1f / 60f; }
+            Assert.Equal(DevicePerformanceClass.Medium_Slow, DevicePerformance.Instance.PerformanceClass);
+            Assert.Equal((int)FirstRunState.FirstRunDone, PlayerPrefs.GetInt("FirstRunFPSCheck"));
+        }
+
         public class Surface : TouchSurface
         {
             public string last;

@@ -1,8 +1,10 @@
+using ParkingGame.Cameras;
 using ParkingGame.Gameplay;
 using ParkingGame.Levels;
 using PortCustoms;
 using UnityEngine;
 using Xunit;
+using CameraType = ParkingGame.Cameras.CameraType;
 
 namespace Game.Tests
 {
@@ -88,13 +90,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALiftWithoutAConfigForTheLevelStaysOnItsStartingFloorWithItsTriggerOff()
+        public void ALiftWithoutAConfigForTheLevelGoesBackToItsStartingFloorWithItsTriggerOff()
         {
             InGameLift lift = null;
             Scenes.RegisterGame(() =>
             {
                 lift = Lift(Move(0, 1));
                 lift.myLiftIdentifier = LiftIdentifier.Lift1;
+                lift.currentFloor = 1;
+                lift.transform.localPosition = new Vector3(0f, 4f, 0f);
             });
             Scenes.PlayLevel();
             StandIn.RunFor(3f);
@@ -173,13 +177,16 @@ namespace Game.Tests
             float moved = Mathf.Abs(gate.transform.position.x - 3f);
             Assert.InRange(moved, 1f, 2f);
             Assert.Equal(5f, gate.transform.position.z);
+            gate.TriggerStartGateAnimation();
+            game.RestartLevel();
+            Assert.False(StandIn.RunUntil(() => gate.isAnimating, 180));
         }
 
         [Fact]
         public void TheForkliftButtonLiftsAndLowersTheCrateWithTheWheelsBlockedMeanwhile()
         {
             ForkliftController forklift = null;
-            Renderer crate = null;
+            Renderer crate = null, body = null;
             GameObject button = null;
             Scenes.RegisterGame(() =>
             {
@@ -195,6 +202,8 @@ namespace Game.Tests
                 crate.transform.parent = forks.transform;
                 crate.sharedMaterial = new Material(Shader.Find("Standard"));
                 forks.AddComponent<CrateAnimation>().crateRenderers = new[] { crate };
+                body = new GameObject("Body").AddComponent<MeshRenderer>();
+                body.transform.parent = forks.transform;
                 forklift = forks.AddComponent<ForkliftController>();
                 forks.SetActive(true);
                 Gui.Camera();
@@ -223,6 +232,13 @@ namespace Game.Tests
             Assert.True(crate.enabled);
             StandIn.RunFor(1.2f);
             Assert.False(forklift.isLifted || crate.enabled || drivetrain.blockWheels);
+
+            CameraSettingsManager.Instance.SetCameraType(CameraType.Cabin);
+            CameraSettingsManager.Instance.SetCameraPosition(RelativeCameraPosition.Back);
+            CameraSettingsManager.Instance.SetCameraPosition(RelativeCameraPosition.Front);
+            Assert.False(body.enabled);
+            CameraSettingsManager.Instance.SetOutsideCameraPosition(RelativeCameraPosition.Back);
+            Assert.True(body.enabled);
         }
 
         [Fact]

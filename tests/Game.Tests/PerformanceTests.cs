@@ -147,6 +147,11 @@ namespace Game.Tests
             UnitySceneManager.LoadUnityScene(UnitySceneManager.MenuSceneName);
             StandIn.Frame();
             Assert.Equal("Transparent/Diffuse", standard.shader.name);
+            UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<ChangeShadersOnTargetPerformance>());
+            StandIn.Frame();
+            standard.shader = Shader.Find("Standard");
+            DevicePerformance.Instance.SetPerformanceClass(DevicePerformanceClass.Slow);
+            Assert.Equal("Standard", standard.shader.name);
         }
 
         [Fact]
@@ -237,6 +242,11 @@ namespace Game.Tests
             StandIn.Frame();
             Assert.Equal(5, r.lightmapIndex);
             Assert.Equal(new Vector4(0.5f, 0.5f, 0f, 0f), r.lightmapScaleOffset);
+            r.lightmapIndex = 7;
+            r.lightmapScaleOffset = new Vector4(1f, 1f, 0f, 0f);
+            StandIn.Frame();
+            Assert.Equal(7, lightmap.lightmapIndex);
+            Assert.Equal(new Vector4(1f, 1f, 0f, 0f), lightmap.lightmapOffset);
             Assert.Equal(new Vector3(1f, 2f, 3f), bounds.bounds.center);
         }
 
@@ -256,11 +266,13 @@ namespace Game.Tests
         [Fact]
         public void RemoteSettingsParseClassesDevicesAndClearingAndDropBadInput()
         {
-            var p = DisabledFunctionalityParams.ParseFromString("classes = Slow@a:1@b ; Bogus@a:2 ; Fast | devices=iPad2@d:4;iPhone3,1@e:5;Nokia@f:6");
+            var p = DisabledFunctionalityParams.ParseFromString("classes = Slow@a:1@b ; Bogus@a:2 ; Fast | devices=iPad2@d:4;iPhone3,1;Nokia@f:6");
             Assert.Equal(new[] { DevicePerformanceClass.Slow, DevicePerformanceClass.Fast }, p.classParams.Select(c => c.performanceClass));
             Assert.Equal(new Dictionary<string, string> { { "a", "1" } }, p.classParams[0].parameters);
             Assert.Null(p.classParams[1].parameters);
             Assert.Equal(new[] { "iPad2", "iPhone3,1" }, p.deviceParams.Select(d => d.deviceIdentifier));
+            Assert.Equal("4", p.deviceParams[0].GetParam("d"));
+            Assert.Null(p.deviceParams[1].GetParam("e"));
             Assert.True(DisabledFunctionalityParams.ParseFromString("devices=clear").DevicesDefined);
             Assert.False(DisabledFunctionalityParams.ParseFromString("devices=clear").ClassDefined);
             Assert.Null(DisabledFunctionalityParams.ParseFromString("||"));

@@ -31,6 +31,7 @@ namespace Game.Tests
             {
                 lift = LevelObjectsTests.Lift(LevelObjectsTests.Move(0, 1));
                 lift.gameObject.AddComponent<InGameLiftStateRecorder>();
+                new GameObject("NoLift").AddComponent<InGameLiftStateRecorder>();
                 stopButton = StopButton(GameStateRecorder.StopRewindMethod.Resume);
             });
             GameManager game = Scenes.PlayLevel();

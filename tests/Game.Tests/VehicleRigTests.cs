@@ -59,19 +59,25 @@ namespace Game.Tests
         [Fact]
         public void ConcordeSmokeStartsAfterTheGameStartsAndFollowsThePlanesSpeed()
         {
-            ConcordeEngineSmog smoke = null;
+            ConcordeEngineSmog smoke = null, removed = null;
             Scenes.RegisterGame(() =>
             {
-                var go = new GameObject("Smoke");
-                go.SetActive(false);
-                smoke = go.AddComponent<ConcordeEngineSmog>();
-                smoke.startEngine = new GameObject("Start").AddComponent<ParticleSystem>();
-                smoke.smog = new GameObject("Smog").AddComponent<ParticleSystem>();
-                go.SetActive(true);
+                foreach (string name in new[] { "Removed", "Smoke" })
+                {
+                    var go = new GameObject(name);
+                    go.SetActive(false);
+                    removed = smoke;
+                    smoke = go.AddComponent<ConcordeEngineSmog>();
+                    smoke.startEngine = new GameObject("Start").AddComponent<ParticleSystem>();
+                    smoke.smog = new GameObject("Smog").AddComponent<ParticleSystem>();
+                    go.SetActive(true);
+                }
                 var plane = new GameObject("Plane").AddComponent<FlyScript>();
                 plane.gameObject.AddComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 50f);
             });
             GameManager game = Scenes.PlayLevel();
+            Object.Destroy(removed.gameObject);
+            StandIn.Frame();
             Assert.False(smoke.startEngine.isPlaying);
             game.Vehicle.Rigidbody.velocity = Vector3.forward;
             StandIn.Frames(3);
@@ -81,6 +87,7 @@ namespace Game.Tests
             Assert.True(smoke.smog.isPlaying);
             Assert.Equal(50f, smoke.smog.startSpeed, 3);
             Assert.Same(smoke, ConcordeEngineSmog.Instance);
+            Assert.False(removed.startEngine.isPlaying);
         }
 
         [Fact]
