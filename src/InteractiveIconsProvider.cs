@@ -87,6 +87,8 @@ public class InteractiveIconsProvider : MonoBehaviour,IProvider,IAdsProvider,IBa
 
 	public bool ShowBanner(BannerPosition bannerPosition)
 	{
+		// A banner already shown gives back its places first.
+		HideBanner();
 		isBannerShowed = true;
 		// Icons run along the shorter screen side.
 		int min = Screen.width;
@@ -111,8 +113,6 @@ public class InteractiveIconsProvider : MonoBehaviour,IProvider,IAdsProvider,IBa
 			x = Screen.width/2 - ((size+offset)*count / 2) + offset/2 + size/2;
 		}
 
-		// A new array replaces the old one, so showing twice without hiding loses the earlier
-		// places.
 		icons = new Vector2[count];
 		for (int i = 0;i != count;i++) {
 			icons[i].x = x + i*(offset + size);

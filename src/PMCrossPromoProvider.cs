@@ -582,10 +582,9 @@ public class PMCrossPromoProvider : MonoBehaviour, IProvider, IAdsProvider, ITou
 			} else {
 				PMCrossPromoMechanism.FirstVideoWatched();
 			}
+			// Only the video this provider put on screen gives back its touch count.
+			OnTouchesEnable();
 		}
-		// Runs even when no video was on screen, which is safe because OnTouchesEnable does
-		// nothing at zero.
-		OnTouchesEnable();
 	}
 	
 	private void VideoClickHandler()
@@ -637,8 +636,8 @@ public class PMCrossPromoProvider : MonoBehaviour, IProvider, IAdsProvider, ITou
 			} else {
 				PMCrossPromoMechanism.FirstVideoWatched();
 			}
+			OnTouchesEnable();
 		}
-		OnTouchesEnable();
 	}
 
 	private void StreamingFailed()
@@ -652,8 +651,8 @@ public class PMCrossPromoProvider : MonoBehaviour, IProvider, IAdsProvider, ITou
 			isVideoOnScreen = false;
 			if (FailWhileWathchingVideoEvent != null)
 				FailWhileWathchingVideoEvent();
+			OnTouchesEnable();
 		}
-		OnTouchesEnable();
 	}
 	#endregion Video
 
@@ -663,14 +662,16 @@ public class PMCrossPromoProvider : MonoBehaviour, IProvider, IAdsProvider, ITou
 	{
 		yield return new WaitForEndOfFrame();
 		
-		BannerIsNotShownEvent();
+		if (BannerIsNotShownEvent != null)
+			BannerIsNotShownEvent();
 	}
 
 	private IEnumerator WaitBeforeBannerHide()
 	{
 		yield return new WaitForEndOfFrame();
 		
-		BannerHideEvent();
+		if (BannerHideEvent != null)
+			BannerHideEvent();
 	}
 
 	public void SetData (string screenURL, string videoURL, int videoDuration, int videoExitTime) {

@@ -497,12 +497,13 @@ public class PMNewResourceManager : MonoBehaviour
 
             Texture2D texture = LoadWwwTextureIgnoreHalfRes (www);
             texture.wrapMode = TextureWrapMode.Clamp;
-            // If the same file was loaded twice at once, the later texture replaces the earlier
-            // one in the dictionary and the count still goes up.
+            // If the same file was loaded twice at once, the earlier texture is kept and handed
+            // out again, the later one is freed, and the count still goes up.
             if (loadedResources.ContainsKey (tag)) 
             {
                 loadedResourcesSemafor [tag]++;
-                loadedResources [tag] = texture;
+                Destroy (texture);
+                texture = (Texture2D)loadedResources [tag];
             } 
             else 
             {
@@ -574,6 +575,15 @@ public class PMNewResourceManager : MonoBehaviour
                     ResourceDownloadFail (res);
                 }
             } 
+            else 
+            {
+                // Only textures are kept; the download of another type ends here, so the queue
+                // goes on and an on-demand request hears that it failed.
+                downloadingInProgress = false;
+                downloadingResource = null;
+
+                ResourceDownloadComplete (res);
+            }
         }
         else 
         {
@@ -593,9 +603,11 @@ public class PMNewResourceManager : MonoBehaviour
     /// </summary>
     private Texture2D LoadWwwTextureIgnoreHalfRes(WWW www)
     {
-        Texture2D texture = www.texture;
-        texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.ETC2_RGB , false);
+        // Each read of www.texture makes a new texture, so it is read once and freed here.
+        Texture2D wwwTexture = www.texture;
+        Texture2D texture = new Texture2D(wwwTexture.width, wwwTexture.height, TextureFormat.ETC2_RGB , false);
         www.LoadImageIntoTexture(texture);
+        Destroy (wwwTexture);
         return texture;
     }
 

@@ -16,6 +16,12 @@ public class PrefStateControlCommand : StateControlCommand
             GameManager.Instance.LevelLoaded += HandleLevelLoaded;
     }
 
+    private void OnDestroy()
+    {
+        if (GameManager.Instance != null)
+            GameManager.Instance.LevelLoaded -= HandleLevelLoaded;
+    }
+
     private void HandleLevelLoaded()
     {
         // Reapplies the current state on each level load.

@@ -20,6 +20,12 @@ public class PrefSwitchButtonCommand : SwitchButtonCommand
             GameManager.Instance.LevelLoaded += HandleLevelLoaded;
     }
 
+    private void OnDestroy()
+    {
+        if (GameManager.Instance != null)
+            GameManager.Instance.LevelLoaded -= HandleLevelLoaded;
+    }
+
     private void HandleLevelLoaded()
     {
         SetValue(button.State);

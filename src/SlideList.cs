@@ -540,7 +540,7 @@ public class SlideList : StoringMonoBehaviour
 
 	private bool ElementShouldBeVisibleEnd(int elementIndex, float elementPositionOffset, float elementScaleFactor)
 	{
-		float num = this.elementData[elementIndex].initialSize[this.intAlignment] / 2f;
+		float num = this.elementData[elementIndex].initialSize[this.intAlignment] / 2f * elementScaleFactor;
 		return this.elementData[elementIndex].currentLocalPosition[this.intAlignment] + elementPositionOffset - num - 0.1f <= this.BoxCol.size[this.intAlignment] / 2f;
 	}
 

@@ -10,9 +10,12 @@ public class VariantsManager : MonoBehaviour
     public SceneType type;
     private int []variants;
     public bool isFirstTime = true;
+    const string VariantsChosenKey = "VariantsChosen";
     
     void Start()
     {
+        // Variants chosen and saved on an earlier start for this scene type are restored.
+        isFirstTime = isFirstTime && PlayerPrefs.GetInt(VariantsChosenKey + type) == 0;
         // The parameterless overload can pick random or remotely listed variants. It runs only
         // when initialization is done and the network is reachable. Otherwise, first-time setup
         // shows variant 0 on every button.
@@ -25,6 +28,7 @@ public class VariantsManager : MonoBehaviour
         {
             GetVariants(0);
         }
+        PlayerPrefs.SetInt(VariantsChosenKey + type, 1);
     }
 
     private void HandlePluginManagerIsReady()
@@ -55,7 +59,7 @@ public class VariantsManager : MonoBehaviour
                         ExperimentsTable[i].SaveVariant(type);
                     }
                 }
-                isFirstTime = true;
+                isFirstTime = false;
             }
             else
             {
@@ -95,7 +99,7 @@ public class VariantsManager : MonoBehaviour
 
                 }
 
-                isFirstTime = true;
+                isFirstTime = false;
             }
             else
             {
@@ -136,7 +140,7 @@ public class VariantsManager : MonoBehaviour
                                 ExperimentsTable[i].SaveVariant(type);
                          }
                     }
-                isFirstTime = true;
+                isFirstTime = false;
                 }
             else
             {
@@ -184,12 +188,11 @@ public class VariantsManager : MonoBehaviour
                     {
                         if (ExperimentsTable[i] != null)
                         {
-                            if(variants != null)
+                            if(variants != null && i < variants.Length)
                             {
                                 // Entry i of the remote array belongs to ExperimentsTable[i]. The
-                                // array must follow the table order and have at least as many
-                                // entries. Values above the last variant are clamped by
-                                // SetVariantEnable.
+                                // array follows the table order; buttons past its end get 0.
+                                // Values above the last variant are clamped by SetVariantEnable.
                                 ExperimentsTable[i].SetVariantEnable(variants[i], type);
                                 ExperimentsTable[i].SaveVariant(type);
                             }
@@ -203,7 +206,7 @@ public class VariantsManager : MonoBehaviour
                     
                 }
 
-                isFirstTime = true;
+                isFirstTime = false;
             }
             else
             {

@@ -106,7 +106,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFreeWheelListMovesItsItemsWithTheFingerAndWrapsThemAround()
+        public void AFreeWheelListMovesItsItemsWithTheFingerAndWrapsThemAroundAndTakesNoDragOnceCleared()
         {
             SlideList list = List(8, SlideList.SnapMode.None, SlideList.SlideMode.Wheel, SlideList.ElementMovementBounds.Rotation);
             list.gameObject.SetActive(true);
@@ -123,6 +123,10 @@ namespace Game.Tests
             Assert.Equal("Item6", list.elements[list.CalculateCurrentElement()].name);
             Assert.Equal(new[] { "Item0", "Item1", "Item2" }, list.elements.Skip(5).Select(e => e.name));
             Assert.Equal(16.5f, list.elementData[7].currentLocalPosition.x, 3);
+            list.ClearList();
+            Drag(-4f, -0.2f);
+            StandIn.RunFor(0.5f);
+            Assert.Empty(list.elements);
         }
 
         [Fact]

@@ -83,7 +83,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AUrlTextureIsDownloadedOnDemandCachedAsAFileAndFreedByOneRelease()
+        public void AUrlTextureIsDownloadedOnDemandAfterAnotherTypeCachedAsAFileAndFreedByOneRelease()
         {
             byte[] png = Picture(Color.blue).EncodeToPNG();
             var listener = new HttpListener();
@@ -95,16 +95,27 @@ namespace Game.Tests
             }
             var served = new Thread(() =>
             {
-                HttpListenerContext context = listener.GetContext();
-                context.Response.OutputStream.Write(png, 0, png.Length);
-                context.Response.Close();
+                try
+                {
+                    for (int i = 0; i < 2; i++)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        byte[] body = context.Request.Url.AbsolutePath.EndsWith(".png") ? png : new byte[] { 42 };
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (HttpListenerException) { }
             });
             served.Start();
             try
             {
+                PMNewResourceManager.AddResourceFromInternet(PMNResourceType.other, "notes", "http://127.0.0.1:" + port + "/notes.txt", false);
+                PMNewResourceManager.LoadResource("notes");
                 PMNewResourceManager.AddResourceFromInternet(PMNResourceType.texture, "blue", "http://127.0.0.1:" + port + "/blue.png", false);
                 PMNewResourceManager.LoadResource("blue");
-                Assert.True(WaitFor(() => loaded.Count > 0 || failed.Count > 0));
+                Assert.True(WaitFor(() => loaded.Count > 0));
+                Assert.Equal(new[] { "notes" }, failed);
                 Assert.Equal(new[] { "blue:Texture2D" }, loaded);
                 Assert.True(File.Exists(Path.Combine(data, "PMResources", "blue")));
                 PMNewResourceManager.ReleaseResource("blue");

@@ -76,7 +76,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void VariantsComeFromTheRemoteArrayAreSavedAndLogTheirClicks()
+        public void VariantsComeFromTheRemoteArrayOnceAreSavedRestoredAndLogTheirClicks()
         {
             string remote = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid() + ".txt");
             File.WriteAllText(remote, "SET_MENU_VARIANT=2,1\n");
@@ -86,18 +86,22 @@ namespace Game.Tests
                 ApplicationInitialization.InitInstance();
                 StandIn.Frames(2);
                 Gui.Camera();
-                Variants play = Experiment("Play"), shop = Experiment("Shop");
-                Manager(SceneType.menu, play, shop);
+                Variants play = Experiment("Play"), shop = Experiment("Shop"), more = Experiment("More");
+                Manager(SceneType.menu, play, shop, more);
                 Assert.Equal(new[] { false, false, true }, play.ButtonVariants.Select(v => v.activeSelf));
                 Assert.Equal(1, PlayerPrefs.GetInt("Shopmenu"));
                 Assert.Equal(2, PlayerPrefs.GetInt("Playmenu"));
+                Assert.True(more.ButtonVariants[0].activeSelf);
                 Gui.Tap(play.gameObject);
                 Assert.Contains(StandIn.Logged, l => l.Value == "Analytics event PLAY_VARIANT_BUTTON_CLICKED Button_Name=Play, Scene=menu, Variant_Number=2");
+                PlayerPrefs.SetInt("Playmenu", 1);
+                Manager(SceneType.menu, play, shop);
+                Assert.True(play.ButtonVariants[1].activeSelf);
                 Manager(SceneType.game, play);
                 Assert.True(play.ButtonVariants[0].activeSelf);
                 StandIn.Reachability = NetworkReachability.NotReachable;
                 Manager(SceneType.menu, play);
-                Assert.True(play.ButtonVariants[0].activeSelf);
+                Assert.True(play.ButtonVariants[1].activeSelf);
             }
             finally
             {
