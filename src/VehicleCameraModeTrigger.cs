@@ -18,6 +18,10 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
     /// </summary>
     private static int activeTriggersCount;
     private bool isActive;
+    /// <summary>
+    /// The vehicle colliders this trigger has counted into activeTriggersCount.
+    /// </summary>
+    private int collidersInside;
 
     #endregion Fields
 
@@ -34,7 +38,8 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
             }
 
             CameraSettingsManager.Instance.CarCamera.cameraMode = cameraModeInside;
-            if (!isActive) activeTriggersCount++;
+            activeTriggersCount++;
+            collidersInside++;
             isActive = true;
         }
     }
@@ -44,16 +49,20 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
         if (CameraSettingsManager.Instance != null && CameraSettingsManager.Instance.CarCamera != null)
         {
             // Only leaving the last overlapping trigger restores the default, so moving between
-            // overlapping triggers keeps the inside mode. A trigger already reset on restart is
-            // no longer counted.
-            if (isActive) activeTriggersCount--;
+            // overlapping triggers keeps the inside mode. A collider no longer counted, as after a
+            // restart, takes nothing away.
+            if (collidersInside > 0)
+            {
+                collidersInside--;
+                activeTriggersCount--;
+            }
 
             if (activeTriggersCount == 0)
             {
                 CameraSettingsManager.Instance.CarCamera.cameraMode = cameraModeDefault;
             }
             
-            isActive = false;
+            isActive = collidersInside > 0;
         }
     }
     
@@ -63,9 +72,10 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
         // reset the shared count is zero.
         if(isActive)
         {
-            activeTriggersCount--;
+            activeTriggersCount -= collidersInside;
         }
         
+        collidersInside = 0;
         isActive = false;
     }
     
