@@ -17,11 +17,11 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
     /// This is important when there are multiple triggers in the scene which overlap.
     /// </summary>
     private static int activeTriggersCount;
-    private bool isActive;
     /// <summary>
     /// The vehicle colliders this trigger has counted into activeTriggersCount.
     /// </summary>
     private int collidersInside;
+    private bool isActive { get { return collidersInside > 0; } }
 
     #endregion Fields
 
@@ -40,7 +40,6 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
             CameraSettingsManager.Instance.CarCamera.cameraMode = cameraModeInside;
             activeTriggersCount++;
             collidersInside++;
-            isActive = true;
         }
     }
 
@@ -51,7 +50,7 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
             // Only leaving the last overlapping trigger restores the default, so moving between
             // overlapping triggers keeps the inside mode. A collider no longer counted, as after a
             // restart, takes nothing away.
-            if (collidersInside > 0)
+            if (isActive)
             {
                 collidersInside--;
                 activeTriggersCount--;
@@ -61,8 +60,6 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
             {
                 CameraSettingsManager.Instance.CarCamera.cameraMode = cameraModeDefault;
             }
-            
-            isActive = collidersInside > 0;
         }
     }
     
@@ -76,7 +73,6 @@ public class VehicleCameraModeTrigger : VehicleActionTrigger
         }
         
         collidersInside = 0;
-        isActive = false;
     }
     
     #endregion Methods
