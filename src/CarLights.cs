@@ -97,39 +97,39 @@ public class CarLights : MonoBehaviour
 				this._timeOffset = 0.1f;
 			}
 			Color color = Color.Lerp(Color.white, Color.yellow, this._time);
-			float num = 0f;
-			float num2 = 0f;
-			// Camera distance 5 maps to d = 1 and 60 to d = 0; at 32.5 the flares shine at half
+			float leftBrightness = 0f;
+			float rightBrightness = 0f;
+			// Camera distance 5 maps to a factor of 1 and 60 to 0; at 32.5 the flares shine at half
 			// strength.
-			float d = 1f - ParkingGame.Traffic_v2.TrafficUtils.Range(5f, 60f, 0f, 1f, ParkingGame.Cameras.CameraSettingsManager.Instance.CarCamera.distance);
+			float distanceFactor = 1f - ParkingGame.Traffic_v2.TrafficUtils.Range(5f, 60f, 0f, 1f, ParkingGame.Cameras.CameraSettingsManager.Instance.CarCamera.distance);
 			if (this._leftOn)
 			{
 				this.materialLeft.SetColor(this.colorId, color);
 				this.materialLeft.SetFloat(this.intensityId, this._time);
-				num = Mathf.Lerp(0f, this._maxLeftFlareIntensity, this._time) * d;
+				leftBrightness = Mathf.Lerp(0f, this._maxLeftFlareIntensity, this._time) * distanceFactor;
 			}
 			if (this._rightOn)
 			{
 				this.materialRight.SetColor(this.colorId, color);
 				this.materialRight.SetFloat(this.intensityId, this._time);
-				num2 = Mathf.Lerp(0f, this._maxRightFlareIntensity, this._time) * d;
+				rightBrightness = Mathf.Lerp(0f, this._maxRightFlareIntensity, this._time) * distanceFactor;
 			}
 			// These loops have no null check, unlike Awake, so all three flare arrays must be
 			// assigned.
 			for (int i = 0; i < this.leftFlares.Length; i++)
 			{
-				this.leftFlares[i].brightness = num;
+				this.leftFlares[i].brightness = leftBrightness;
 			}
 			for (int j = 0; j < this.rightFlares.Length; j++)
 			{
-				this.rightFlares[j].brightness = num2;
+				this.rightFlares[j].brightness = rightBrightness;
 			}
 			// Smooths the front-light level toward half of FrontLights over about 0.1 s instead of
 			// switching it instantly.
 			this._targetFrontMod = Mathf.SmoothDamp(this._targetFrontMod, 0.5f * this._car.FrontLights, ref this._targetFrontVelo, 0.1f);
 			for (int k = 0; k < this.frontFlares.Length; k++)
 			{
-				this.frontFlares[k].brightness = this._maxFrontFlareIntensity * d * this._targetFrontMod;
+				this.frontFlares[k].brightness = this._maxFrontFlareIntensity * distanceFactor * this._targetFrontMod;
 			}
 		}
 	}

@@ -100,7 +100,7 @@ public class ChangeCameraDistanceRealtime : MonoBehaviour
 			return;
 		}
 		// The baseline moves at most 1 fps per frame, which damps spikes.
-		this.baseFPS = Mathf.MoveTowards(this.baseFPS, (float)PMFPS.Instance.Fps, 1f);
+		this.baseFPS = Mathf.MoveTowards(this.baseFPS, PMFPS.Instance.Fps, 1f);
 		if (this.baseFPS < this.MinFPSThreshold)
 		{
 			// Below the minimum the factor is under 1, so the distance shrinks; for example, 20

@@ -21,10 +21,10 @@ public class ChangeDoorCommand : ButtonCommand
 			this.DoorsOpened = true;
 			// Opening the doors after the scheduled stop time costs one point per second of delay;
 			// for example, 3 s late costs 3 Waypoint points. Opening on time gives +1.
-			float num = ComfortPoints.Instance.NextBusStopTime - GameManager.Instance.ElapsedTime;
-			if (num < 0f)
+			float timeToStop = ComfortPoints.Instance.NextBusStopTime - GameManager.Instance.ElapsedTime;
+			if (timeToStop < 0f)
 			{
-				ComfortPoints.Instance.DecreasePoints(ComfortPoints.ComfortPointsType.Waypoint, num * -1f);
+				ComfortPoints.Instance.DecreasePoints(ComfortPoints.ComfortPointsType.Waypoint, timeToStop * -1f);
 			}
 			else
 			{

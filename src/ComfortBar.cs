@@ -30,7 +30,6 @@ public class ComfortBar : MonoBehaviour {
 		}
 	}
 
-	// Levels the loaded.
 	void LevelLoaded ()
 	{
 		// Visibility is decided on each vehicle load. Only Comfort scoring shows the bar.

@@ -67,9 +67,9 @@ public class LowCameraTriggerManager : MonoBehaviour
        // to.
        defPitch = Mathf.Clamp(cam.pitchAngle,20,25);
     }
-	void CrashHandling_Instance_ShouldGameEnd (CrashHandling.CrashHandlingResult obj)
+	void CrashHandling_Instance_ShouldGameEnd (CrashHandling.CrashHandlingResult result)
 	{
-		if (obj == CrashHandling.CrashHandlingResult.BrokenVehicle)
+		if (result == CrashHandling.CrashHandlingResult.BrokenVehicle)
 		{
 			// A broken vehicle snaps the camera back instead of animating.
 			FinishAction(true);

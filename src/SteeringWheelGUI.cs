@@ -121,15 +121,15 @@ public class SteeringWheelGUI : InputControll
         var selfPosition = (Vector2) model.transform.position;
         // Vector2.Angle is unsigned (0 to 180), so the touch's side of the centre decides the turn
         // direction.
-        var z = Vector2.Angle(Vector2.up, position - selfPosition);
+        var touchAngle = Vector2.Angle(Vector2.up, position - selfPosition);
         // Touches closer than about 5.5 units are skipped because the angle is unstable near the
         // centre; tempAngle is still updated below.
         if ((position - selfPosition).sqrMagnitude > minTouchSqrDistance)
         {
             if (position.x > selfPosition.x)
-                currentAngle -= z - tempAngle;
+                currentAngle -= touchAngle - tempAngle;
             else
-                currentAngle += z - tempAngle;
+                currentAngle += touchAngle - tempAngle;
         }
 
         if (currentAngle > maximumAngle)
@@ -137,6 +137,6 @@ public class SteeringWheelGUI : InputControll
         else if (currentAngle < -maximumAngle)
             currentAngle = -maximumAngle;
 
-        tempAngle = z;
+        tempAngle = touchAngle;
     }
 }

@@ -64,7 +64,7 @@ public class Vehicle : MonoBehaviour
     private int collidersInEndZone;
     private int collidersInCheckpoint;
     private int ignoreCollisionLayer;
-    private int ignoreCollisionLayer2;
+    private int vehicleLayer;
     private bool manualReverse;
     private float steeringSensitivity;
     private Rigidbody rigidbodyThis;
@@ -142,7 +142,7 @@ public class Vehicle : MonoBehaviour
     private void Awake()
     {
         ignoreCollisionLayer = LayerMask.NameToLayer("IgnoreVehicleCollisions");
-        ignoreCollisionLayer2 = LayerMask.NameToLayer("Vehicle");
+        vehicleLayer = LayerMask.NameToLayer("Vehicle");
     }
 
     private void Start()
@@ -297,7 +297,7 @@ public class Vehicle : MonoBehaviour
     {
         // Contacts with objects on the IgnoreVehicleCollisions or Vehicle layers raise no
         // collision event.
-        if (collision.gameObject.layer != ignoreCollisionLayer && collision.gameObject.layer != ignoreCollisionLayer2)
+        if (collision.gameObject.layer != ignoreCollisionLayer && collision.gameObject.layer != vehicleLayer)
         {
             OnVehicleCollision(collision);
         }

@@ -45,14 +45,14 @@ public class VehicleEffectsManager : MonoBehaviour
 
     #region Methods
 
-    private void HandleVehicleCollision(Collision obj)
+    private void HandleVehicleCollision(Collision collision)
     {
-        if (IsCollisionValid(obj))
+        if (IsCollisionValid(collision))
         {
             // The hit is logged now, so a second hit in the same frame is rejected; the effect
             // plays on the next frame.
-            collisions.Add(new CollisionLog(){time = Time.time, position = obj.contacts[0].point});
-            StartCoroutine(WaitAndPlay(obj));
+            collisions.Add(new CollisionLog(){time = Time.time, position = collision.contacts[0].point});
+            StartCoroutine(WaitAndPlay(collision));
         }
     }
 
@@ -73,14 +73,14 @@ public class VehicleEffectsManager : MonoBehaviour
     /// <summary>
     /// Wait and play a new effect.
     /// </summary>
-    private IEnumerator WaitAndPlay(Collision obj)
+    private IEnumerator WaitAndPlay(Collision collision)
     {
         yield return null;
 
-        PlayCollision(obj);
+        PlayCollision(collision);
     }
 
-    private void PlayCollision(Collision obj)
+    private void PlayCollision(Collision collision)
     {
         if (collisionEffect.Length > 0)
         {
@@ -90,7 +90,7 @@ public class VehicleEffectsManager : MonoBehaviour
             // first.
             currentFree = (currentFree + 1) % collisionEffect.Length;
             // Placed one unit above the first contact point.
-            effect.transform.position = obj.contacts[0].point + Vector3.up;
+            effect.transform.position = collision.contacts[0].point + Vector3.up;
             
             effect.Play();
         }
