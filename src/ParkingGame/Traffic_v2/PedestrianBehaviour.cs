@@ -38,11 +38,11 @@ namespace ParkingGame.Traffic_v2
         private Collider[] _ragdollColliders;
         private Collider _mainCollider;
         private Renderer _renderer;
-        private RaycastHit _hit = new RaycastHit();
+        private RaycastHit _hit;
         private int _framesCount = 0;
-        private Vector3 _smoothForvard = new Vector3();
-        private float _smoothVelocity = new float();
-        private Vector3 _targetForward = new Vector3();
+        private Vector3 _smoothForvard;
+        private float _smoothVelocity;
+        private Vector3 _targetForward;
 
         private void Awake()
         {

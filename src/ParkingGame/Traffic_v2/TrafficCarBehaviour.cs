@@ -92,7 +92,7 @@ namespace ParkingGame.Traffic_v2
         /// Sampling step for the curve parameter t. With 0.1, each curve is walked in about ten
         /// chords.
         /// </summary>
-        private float _calculationSteep = 0.1f;
+        private float _calculationStep = 0.1f;
         private int _framesPerRaycast = 3;
         private int _castType;
         private float _timeToNoticeEnd;
@@ -425,7 +425,7 @@ namespace ParkingGame.Traffic_v2
                         minimalPositionOnPath = index;
                     }
 
-                    for (float t = minimalPositionOnPath; t <= index + 1; t += _calculationSteep)
+                    for (float t = minimalPositionOnPath; t <= index + 1; t += _calculationStep)
                     {
                         Vector3 interpolatedPosition = Vector3.zero;
 
@@ -467,7 +467,7 @@ namespace ParkingGame.Traffic_v2
             // Route[0] is dropped once the segment is nearly done. At least two later points are
             // always kept so Route[1] and Route[2] stay valid. Leaving a point that starts a new
             // group releases its crossroad.
-            if (_pathPositionDelta >= 1f - _calculationSteep && Route.Count >= 3)
+            if (_pathPositionDelta >= 1f - _calculationStep && Route.Count >= 3)
             {
                 if (Route[1].newGroup)
                 {
@@ -637,13 +637,13 @@ namespace ParkingGame.Traffic_v2
                                 Route[i + 1].cachedGlobalPosition + Route[i + 1].curvePoint1, i != 0 ? 0f : _pathPositionDelta);
                         }
 
-                        for (float t = i != 0 ? 0f : _pathPositionDelta; t < 1f; t += _calculationSteep)
+                        for (float t = i != 0 ? 0f : _pathPositionDelta; t < 1f; t += _calculationStep)
                         {
                             Vector3 newInterpolatedPosition;
                             if (Route[i + 1].transitionType == TransitionType.CurveBezier2)
                             {
                                 newInterpolatedPosition = TrafficUtils.Bezier2(Route[i].cachedGlobalPosition,
-                                    Route[i + 1].cachedGlobalPosition, Route[i + 1].curvePoint1, t + _calculationSteep);
+                                    Route[i + 1].cachedGlobalPosition, Route[i + 1].curvePoint1, t + _calculationStep);
                             }
                             else
                             {
@@ -651,7 +651,7 @@ namespace ParkingGame.Traffic_v2
                                     Route[i + 1].cachedGlobalPosition,
                                     Route[i].cachedGlobalPosition + Route[i + 1].curvePoint2,
                                     Route[i + 1].cachedGlobalPosition + Route[i + 1].curvePoint1,
-                                    t + _calculationSteep);
+                                    t + _calculationStep);
                             }
 
                             float step = Vector3.Distance(interpolatedPosition, newInterpolatedPosition);
@@ -734,13 +734,13 @@ namespace ParkingGame.Traffic_v2
                             Route[i + 1].cachedGlobalPosition + Route[i + 1].curvePoint1, i != 0 ? 0f : _pathPositionDelta);
                     }
 
-                    for (float t = i != 0 ? 0f : _pathPositionDelta; t < 1f; t += _calculationSteep)
+                    for (float t = i != 0 ? 0f : _pathPositionDelta; t < 1f; t += _calculationStep)
                     {
                         Vector3 newInterpolatedPosition;
                         if (Route[i + 1].transitionType == TransitionType.CurveBezier2)
                         {
                             newInterpolatedPosition = TrafficUtils.Bezier2(Route[i].cachedGlobalPosition,
-                                Route[i + 1].cachedGlobalPosition, Route[i + 1].curvePoint1, t + _calculationSteep);
+                                Route[i + 1].cachedGlobalPosition, Route[i + 1].curvePoint1, t + _calculationStep);
                         }
                         else
                         {
@@ -748,7 +748,7 @@ namespace ParkingGame.Traffic_v2
                                 Route[i + 1].cachedGlobalPosition,
                                 Route[i].cachedGlobalPosition + Route[i + 1].curvePoint2,
                                 Route[i + 1].cachedGlobalPosition + Route[i + 1].curvePoint1,
-                                t + _calculationSteep);
+                                t + _calculationStep);
                         }
 
                         float step = Vector3.Distance(interpolatedPosition, newInterpolatedPosition);

@@ -360,9 +360,9 @@ namespace ParkingGame.Traffic_v2
 			}
 		}
 
-		private void CreateVehicleInstnace(TrafficVehiclePoolData trafficVehicleData, string prefix)
+		private void CreateVehicleInstnace(TrafficVehiclePoolData trafficVehicleData, string suffix)
 		{
-			GameObject go = (GameObject)Instantiate(trafficVehicleData.vehiclePrefab);
+			GameObject go = Instantiate(trafficVehicleData.vehiclePrefab);
 			go.transform.parent = transform;
 			List<TrafficCarBehaviour> carInstances;
 			if (!_vehiclesInstances.TryGetValue((int)trafficVehicleData.vehicleType, out carInstances))
@@ -374,7 +374,7 @@ namespace ParkingGame.Traffic_v2
 			carInstances.Add(carBehaviour);
 			// Pooled cars start inactive and are only activated in SpawnVehicle.
 			carBehaviour.gameObject.SetActive(false);
-			carBehaviour.gameObject.name = carBehaviour.gameObject.name + prefix;
+			carBehaviour.gameObject.name = carBehaviour.gameObject.name + suffix;
 			RouteWrapperTraffic_v2 routeWrapperTraffic = carBehaviour.GetComponent<RouteWrapperTraffic_v2>();
 			routeWrapperTraffic.onPathEnd += HandlePathFinished;
 		}
@@ -557,17 +557,17 @@ namespace ParkingGame.Traffic_v2
 		{
 			TrafficVehicleType vehicleType = TrafficVehicleType.Car0;
 			int carInstances = 0;
-			var instancesst = _vehiclesInstances.GetEnumerator();
+			var instances = _vehiclesInstances.GetEnumerator();
 
-			while (instancesst.MoveNext())
+			while (instances.MoveNext())
 			{
 				// Picks the type with the most pooled instances, breaking ties at random; it
 				// returns Car0 when the pool dictionary is empty.
-				if (instancesst.Current.Value.Count > carInstances ||
-				    (instancesst.Current.Value.Count == carInstances && Random.Range(0, 2) == 0))
+				if (instances.Current.Value.Count > carInstances ||
+				    (instances.Current.Value.Count == carInstances && Random.Range(0, 2) == 0))
 				{
-					carInstances = instancesst.Current.Value.Count;
-					vehicleType = (TrafficVehicleType)instancesst.Current.Key;
+					carInstances = instances.Current.Value.Count;
+					vehicleType = (TrafficVehicleType)instances.Current.Key;
 				}
 			}
 			return vehicleType;
