@@ -78,9 +78,9 @@ namespace PortCustoms
             }
         }
 
-        private void CameraSettingsManager_Instance_CameraPositionChanged(RelativeCameraPosition arg1, CameraType arg2)
+        private void CameraSettingsManager_Instance_CameraPositionChanged(RelativeCameraPosition position, CameraType cameraType)
         {
-            if (arg2 == CameraType.Cabin)
+            if (cameraType == CameraType.Cabin)
             {
                 foreach (MeshRenderer mesh in meshRendererList)
                 {

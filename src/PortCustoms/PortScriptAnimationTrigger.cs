@@ -62,9 +62,9 @@ namespace PortCustoms
             }
         }
 
-        private void GameManager_Instance_GameStateChanged(GameState obj)
+        private void GameManager_Instance_GameStateChanged(GameState gameState)
         {
-            if (obj == GameState.CheckingContinue)
+            if (gameState == GameState.CheckingContinue)
             {
                 // Resets the edge state without playing the close animation.
                 numberOfCollidersInTrigger = 0;
