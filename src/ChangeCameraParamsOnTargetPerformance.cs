@@ -52,13 +52,13 @@ public class ChangeCameraParamsOnTargetPerformance : ChangeParametersOnTargetPer
 		if (parameters != null && parameters.Count > 0)
 		{
 			string s;
-			float num;
+			float distance;
 			// float.TryParse uses the current culture, while ToString("F2") below writes the value
 			// in the same culture, so the two stay consistent on one device.
-			if (parameters.TryGetValue(this.distanceParamName, out s) && float.TryParse(s, out num))
+			if (parameters.TryGetValue(this.distanceParamName, out s) && float.TryParse(s, out distance))
 			{
-				UnityEngine.Debug.Log("SETTING DISTANCE " + num);
-				base.GetComponent<Camera>().farClipPlane = num;
+				UnityEngine.Debug.Log("SETTING DISTANCE " + distance);
+				base.GetComponent<Camera>().farClipPlane = distance;
 				result = true;
 			}
 		}

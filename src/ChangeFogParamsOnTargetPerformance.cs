@@ -56,20 +56,20 @@ public class ChangeFogParamsOnTargetPerformance : ChangeParametersOnTargetPerfor
 		if (parameters != null && parameters.Count > 0)
 		{
 			string s;
-			float num;
+			float startDistance;
 			// The start and end distances are applied independently; either one alone is enough to
 			// return true.
-			if (parameters.TryGetValue(this.minDistanceParamName, out s) && float.TryParse(s, out num))
+			if (parameters.TryGetValue(this.minDistanceParamName, out s) && float.TryParse(s, out startDistance))
 			{
-				UnityEngine.Debug.Log("SETTING fogStartDistance " + num);
-				RenderSettings.fogStartDistance = num;
+				UnityEngine.Debug.Log("SETTING fogStartDistance " + startDistance);
+				RenderSettings.fogStartDistance = startDistance;
 				result = true;
 			}
-			float num2;
-			if (parameters.TryGetValue(this.maxDistanceParamName, out s) && float.TryParse(s, out num2))
+			float endDistance;
+			if (parameters.TryGetValue(this.maxDistanceParamName, out s) && float.TryParse(s, out endDistance))
 			{
-				UnityEngine.Debug.Log("SETTING fogStartDistance " + num2);
-				RenderSettings.fogEndDistance = num2;
+				UnityEngine.Debug.Log("SETTING fogStartDistance " + endDistance);
+				RenderSettings.fogEndDistance = endDistance;
 				result = true;
 			}
 		}

@@ -84,11 +84,11 @@ public class ChangeShadersOnTargetPerformance : ChangeParametersOnTargetPerforma
 		base.Awake ();
 	}
 	
-	private void HandleLoadSceneFinished (string obj)
+	private void HandleLoadSceneFinished (string sceneName)
 	{
 		// The menu scene is processed at once. Other scenes wait for LevelLoaded, and only if a
 		// GameManager exists by then.
-		if(obj=="menu"){
+		if(sceneName=="menu"){
 			LevelLoaded();
 		}else if(GameManager.Instance!=null){
 			GameManager.Instance.LevelLoaded += HandleLevelLoaded;
@@ -184,12 +184,12 @@ public class ChangeShadersOnTargetPerformance : ChangeParametersOnTargetPerforma
 	protected void UpdateGameObjectList()
 	{
 		// Scans active renderers only. Materials from earlier scans keep their first recorded key.
-		var array = (Renderer[])FindObjectsOfType(typeof (Renderer));
+		var renderers = (Renderer[])FindObjectsOfType(typeof (Renderer));
 		Dictionary<Material, string> gameObjectsTempShaderList = new  Dictionary<Material, string>();
-		if(array != null)
+		if(renderers != null)
 		{
 			
-			foreach (var r in array)
+			foreach (var r in renderers)
 			{
 				foreach(var mat in r.sharedMaterials)
 				{

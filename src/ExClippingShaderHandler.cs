@@ -23,7 +23,7 @@ public class ExClippingShaderHandler : MonoBehaviour
 		yield return StartCoroutine(Util.WaitForFrames(2));
 
 		Renderer [] renderers = (Renderer [])FindObjectsOfType(typeof(Renderer));
-		Shader exClippingMaterial = Shader.Find("ex2D/Alpha Blended (Clipping)");
+		Shader exClippingShader = Shader.Find("ex2D/Alpha Blended (Clipping)");
 
 		string alpha_texture = string.Empty;
 
@@ -31,7 +31,7 @@ public class ExClippingShaderHandler : MonoBehaviour
 		{
 			// Only materials using the ex2D clipping shader are changed; other renderers are
 			// skipped.
-			if (renderer.sharedMaterial != null && renderer.sharedMaterial.shader == exClippingMaterial) 
+			if (renderer.sharedMaterial != null && renderer.sharedMaterial.shader == exClippingShader) 
 			{
 				Texture mainTexture = renderer.sharedMaterial.mainTexture;
 

@@ -89,8 +89,8 @@ namespace AndroidTools
 			doFPSMesurement = false;
 			minFPSInMenuToSlowQuality = 30;
 			minFPSInMenuToMediumQuality = 45;
-			RAM_MemoryToSlowPerformance = (int)(1400);
-			RAM_MemoryToMediumPerformance = (int)(2200);
+			RAM_MemoryToSlowPerformance = 1400;
+			RAM_MemoryToMediumPerformance = 2200;
 		}
 
 		internal void UpdateParameters()

@@ -101,9 +101,9 @@ namespace AndroidTools
             }
         }
 
-		void HandleLoadSceneFinished (string obj)
+		void HandleLoadSceneFinished (string sceneName)
 		{
-			if(obj == "menu")
+			if(sceneName == "menu")
 				CoroutineHost.HostCoroutine(StartMemuTest());
 			
 			// The handler unsubscribes only once a GameManager exists; until then, every loaded
