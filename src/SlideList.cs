@@ -342,10 +342,9 @@ public class SlideList : StoringMonoBehaviour
 
 	private void MoveElements()
 	{
-		SlideMode slideMode = this.slideMode;
-		if (slideMode != SlideMode.Together)
+		if (this.slideMode != SlideMode.Together)
 		{
-			if (slideMode == SlideMode.Wheel)
+			if (this.slideMode == SlideMode.Wheel)
 			{
 				this.MoveListAsWheel();
 			}
@@ -358,10 +357,9 @@ public class SlideList : StoringMonoBehaviour
 
 	private void SnapList()
 	{
-		SnapMode snapMode = this.snapMode;
-		if (snapMode != SnapMode.CurrentPage)
+		if (this.snapMode != SnapMode.CurrentPage)
 		{
-			if (snapMode == SnapMode.None && this.movementBounds == ElementMovementBounds.ListBounds)
+			if (this.snapMode == SnapMode.None && this.movementBounds == ElementMovementBounds.ListBounds)
 			{
 				this.ClampPositionToBounds();
 			}
@@ -409,121 +407,121 @@ public class SlideList : StoringMonoBehaviour
 
 	private void MoveListAsWheel()
 	{
-		Vector3 vector = this.currentPosition - this.lastPosition;
-		int num = -1;
-		int num2 = -1;
+		Vector3 listDelta = this.currentPosition - this.lastPosition;
+		int firstVisible = -1;
+		int lastVisible = -1;
 		// Half the collider length along the slide axis. Elements outside the visible range are
 		// parked just past this edge, so they sit hidden at either end of the wheel.
-		float num3 = BoxCol.size[intAlignment] / 2f;
-		float num4 = 0f;
+		float halfLength = BoxCol.size[intAlignment] / 2f;
+		float positionOffset = 0f;
 		const float minScaleFactor = 0.3f;
 		for (int i = 0; i < this.elements.Count; i++)
 		{
-			float num5 = 1f;
+			float scaleFactor = 1f;
 			if (scale)
 			{
-				float num6 = this.elementData[i].currentLocalPosition[this.intAlignment] + this.parent.localPosition[this.intAlignment];
-				if (Mathf.Abs(num6) > 0f)
+				float distanceFromCentre = this.elementData[i].currentLocalPosition[this.intAlignment] + this.parent.localPosition[this.intAlignment];
+				if (Mathf.Abs(distanceFromCentre) > 0f)
 				{
 					// Scale falls off linearly with the distance from the centre, measured against
 					// the whole collider length. It is then clamped so an element never drops
 					// below 0.3 of its original scale.
-					num5 = 1f - Mathf.Abs(num6) / this.BoxCol.size[this.intAlignment];
+					scaleFactor = 1f - Mathf.Abs(distanceFromCentre) / this.BoxCol.size[this.intAlignment];
 				}
-				num5 = Mathf.Clamp(num5, minScaleFactor, 1f);
-				this.elements[i].transform.localScale = Vector3.Scale(new Vector3(num5, num5, 1f), this.elementData[i].initialScale);
+				scaleFactor = Mathf.Clamp(scaleFactor, minScaleFactor, 1f);
+				this.elements[i].transform.localScale = Vector3.Scale(new Vector3(scaleFactor, scaleFactor, 1f), this.elementData[i].initialScale);
 				// Scaled elements are pulled toward the centre by 2 * size * (1 - scale)^2. For
 				// example, size 40 at scale 0.5 moves 20 units, so the shrunken items close up
 				// instead of leaving gaps.
-				num4 = this.elementData[i].initialSize[this.intAlignment] * 2f * (1f - num5) * (1f - num5) * -Mathf.Sign(num6);
+				positionOffset = this.elementData[i].initialSize[this.intAlignment] * 2f * (1f - scaleFactor) * (1f - scaleFactor) * -Mathf.Sign(distanceFromCentre);
 			}
 			// Each wheel element keeps its own logical position and advances by the list's
 			// movement since the last frame; the transform only shows that position once the
 			// element is inside the visible range.
-			elementData[i].currentLocalPosition = elementData[i].currentLocalPosition + vector;
-			if (num >= 0)
+			elementData[i].currentLocalPosition = elementData[i].currentLocalPosition + listDelta;
+			if (firstVisible >= 0)
 			{
-				if (this.ElementShouldBeVisibleEnd(i, num4, num5))
+				if (this.ElementShouldBeVisibleEnd(i, positionOffset, scaleFactor))
 				{
-					num2 = i;
+					lastVisible = i;
 					Vector3 localPosition = this.elementData[i].currentLocalPosition;
-					localPosition[this.intAlignment] = this.elementData[i].currentLocalPosition[this.intAlignment] + num4;
+					localPosition[this.intAlignment] = this.elementData[i].currentLocalPosition[this.intAlignment] + positionOffset;
 					this.elements[i].transform.localPosition = localPosition;
 				}
-				else if (this.elements[i].transform.localPosition[this.intAlignment] != num3 + this.elementData[i].initialSize[this.intAlignment] / 2f)
+				else if (this.elements[i].transform.localPosition[this.intAlignment] != halfLength + this.elementData[i].initialSize[this.intAlignment] / 2f)
 				{
-					Vector3 localPosition2 = this.elementData[i].currentLocalPosition;
-					localPosition2[this.intAlignment] = num3 + this.elementData[i].initialSize[this.intAlignment] / 2f;
-					this.elements[i].transform.localPosition = localPosition2;
+					Vector3 localPosition = this.elementData[i].currentLocalPosition;
+					localPosition[this.intAlignment] = halfLength + this.elementData[i].initialSize[this.intAlignment] / 2f;
+					this.elements[i].transform.localPosition = localPosition;
 				}
 			}
-			else if (this.ElementShouldBeVisibleStart(i, num4, num5))
+			else if (this.ElementShouldBeVisibleStart(i, positionOffset, scaleFactor))
 			{
-				num = i;
-				if (this.ElementShouldBeVisibleEnd(i, num4, num5))
+				firstVisible = i;
+				if (this.ElementShouldBeVisibleEnd(i, positionOffset, scaleFactor))
 				{
-					Vector3 localPosition3 = this.elementData[i].currentLocalPosition;
-					localPosition3[this.intAlignment] = this.elementData[i].currentLocalPosition[this.intAlignment] + num4;
-					this.elements[i].transform.localPosition = localPosition3;
+					Vector3 localPosition = this.elementData[i].currentLocalPosition;
+					localPosition[this.intAlignment] = this.elementData[i].currentLocalPosition[this.intAlignment] + positionOffset;
+					this.elements[i].transform.localPosition = localPosition;
 				}
 			}
-			else if (this.elements[i].transform.localPosition[this.intAlignment] != -num3 - this.elementData[i].initialSize[this.intAlignment] / 2f)
+			else if (this.elements[i].transform.localPosition[this.intAlignment] != -halfLength - this.elementData[i].initialSize[this.intAlignment] / 2f)
 			{
-				Vector3 localPosition4 = this.elementData[i].currentLocalPosition;
-				localPosition4[this.intAlignment] = -num3 - this.elementData[i].initialSize[this.intAlignment] / 2f;
-				this.elements[i].transform.localPosition = localPosition4;
+				Vector3 localPosition = this.elementData[i].currentLocalPosition;
+				localPosition[this.intAlignment] = -halfLength - this.elementData[i].initialSize[this.intAlignment] / 2f;
+				this.elements[i].transform.localPosition = localPosition;
 			}
 		}
-		// num7 is the number of hidden elements before the first visible one minus the number
-		// after the last visible one. When one side holds more than two extra, about half of that
-		// excess is moved to the other end, so the wheel never runs out of elements on either
+		// hiddenImbalance is the number of hidden elements before the first visible one minus the
+		// number after the last visible one. When one side holds more than two extra, about half of
+		// that excess is moved to the other end, so the wheel never runs out of elements on either
 		// side.
-		int num7 = num + 1 - (this.elements.Count - num2);
-		bool flag = false;
-		if (num7 > 2)
+		int hiddenImbalance = firstVisible + 1 - (this.elements.Count - lastVisible);
+		bool wrapped = false;
+		if (hiddenImbalance > 2)
 		{
-			for (int j = 0; j <= num7 / 2; j++)
+			for (int j = 0; j <= hiddenImbalance / 2; j++)
 			{
-				ListElement item = this.elements[0];
+				ListElement wrappedElement = this.elements[0];
 				this.elements.RemoveAt(0);
-				this.elements.Add(item);
-				ElementData elementData = this.elementData[0];
-				Vector3 localPosition5 = item.transform.localPosition;
-				localPosition5[this.intAlignment] = num3 + elementData.initialSize[this.intAlignment] / 2f;
-				item.transform.localPosition = localPosition5;
+				this.elements.Add(wrappedElement);
+				ElementData wrappedData = this.elementData[0];
+				Vector3 localPosition = wrappedElement.transform.localPosition;
+				localPosition[this.intAlignment] = halfLength + wrappedData.initialSize[this.intAlignment] / 2f;
+				wrappedElement.transform.localPosition = localPosition;
 				this.elementData.RemoveAt(0);
-				this.elementData.Add(elementData);
-				ElementData elementData2 = this.elementData[this.elementData.Count - 2];
+				this.elementData.Add(wrappedData);
+				ElementData previousData = this.elementData[this.elementData.Count - 2];
 				// A wrapped element is placed right after the element that is now second to last,
 				// keeping the element margin between them. Its transform is parked past the end
 				// edge until the next pass places it.
-				elementData.currentLocalPosition[this.intAlignment] = elementData2.currentLocalPosition[this.intAlignment] + elementData2.initialSize[this.intAlignment] / 2f + elementData.initialSize[this.intAlignment] / 2f + this.elementMargin;
+				wrappedData.currentLocalPosition[this.intAlignment] = previousData.currentLocalPosition[this.intAlignment] + previousData.initialSize[this.intAlignment] / 2f + wrappedData.initialSize[this.intAlignment] / 2f + this.elementMargin;
 			}
-			flag = true;
+			wrapped = true;
 		}
-		else if (num7 < -2)
+		else if (hiddenImbalance < -2)
 		{
-			for (int k = 0; k <= -num7 / 2; k++)
+			for (int k = 0; k <= -hiddenImbalance / 2; k++)
 			{
 				int index = this.elements.Count - 1;
-				ListElement item2 = this.elements[index];
+				ListElement wrappedElement = this.elements[index];
 				this.elements.RemoveAt(index);
-				this.elements.Insert(0, item2);
-				ElementData elementData3 = this.elementData[index];
-				Vector3 localPosition6 = item2.transform.localPosition;
-				localPosition6[this.intAlignment] = -num3 - elementData3.initialSize[this.intAlignment] / 2f;
-				item2.transform.localPosition = localPosition6;
+				this.elements.Insert(0, wrappedElement);
+				ElementData wrappedData = this.elementData[index];
+				Vector3 localPosition = wrappedElement.transform.localPosition;
+				localPosition[this.intAlignment] = -halfLength - wrappedData.initialSize[this.intAlignment] / 2f;
+				wrappedElement.transform.localPosition = localPosition;
 				this.elementData.RemoveAt(index);
-				this.elementData.Insert(0, elementData3);
-				ElementData elementData4 = this.elementData[1];
+				this.elementData.Insert(0, wrappedData);
+				ElementData nextData = this.elementData[1];
 				// Mirror image of the wrap above. The last element moves to the front and is
 				// placed one margin before the element that now follows it.
-				elementData3.currentLocalPosition[this.intAlignment] = elementData4.currentLocalPosition[this.intAlignment] - elementData4.initialSize[this.intAlignment] / 2f - elementData3.initialSize[this.intAlignment] / 2f - this.elementMargin;
+				wrappedData.currentLocalPosition[this.intAlignment] = nextData.currentLocalPosition[this.intAlignment] - nextData.initialSize[this.intAlignment] / 2f - wrappedData.initialSize[this.intAlignment] / 2f - this.elementMargin;
 			}
-			flag = true;
+			wrapped = true;
 		}
 		this.lastPosition = this.currentPosition;
-		if (flag)
+		if (wrapped)
 		{
 			// After a wrap, run one more pass with zero delta (lastPosition was just updated) so
 			// the visibility and placement of the reordered elements are recomputed in the same
@@ -534,14 +532,14 @@ public class SlideList : StoringMonoBehaviour
 
 	private bool ElementShouldBeVisibleStart(int elementIndex, float elementPositionOffset, float elementScaleFactor)
 	{
-		float num = this.elementData[elementIndex].initialSize[this.intAlignment] / 2f * elementScaleFactor;
-		return this.elementData[elementIndex].currentLocalPosition[this.intAlignment] + elementPositionOffset + num + 0.1f >= -(this.BoxCol.size[this.intAlignment] / 2f);
+		float halfSize = this.elementData[elementIndex].initialSize[this.intAlignment] / 2f * elementScaleFactor;
+		return this.elementData[elementIndex].currentLocalPosition[this.intAlignment] + elementPositionOffset + halfSize + 0.1f >= -(this.BoxCol.size[this.intAlignment] / 2f);
 	}
 
 	private bool ElementShouldBeVisibleEnd(int elementIndex, float elementPositionOffset, float elementScaleFactor)
 	{
-		float num = this.elementData[elementIndex].initialSize[this.intAlignment] / 2f * elementScaleFactor;
-		return this.elementData[elementIndex].currentLocalPosition[this.intAlignment] + elementPositionOffset - num - 0.1f <= this.BoxCol.size[this.intAlignment] / 2f;
+		float halfSize = this.elementData[elementIndex].initialSize[this.intAlignment] / 2f * elementScaleFactor;
+		return this.elementData[elementIndex].currentLocalPosition[this.intAlignment] + elementPositionOffset - halfSize - 0.1f <= this.BoxCol.size[this.intAlignment] / 2f;
 	}
 
 	private void CalculateMovementSpeed()
@@ -588,7 +586,7 @@ public class SlideList : StoringMonoBehaviour
 	{
 		if (!this.ClampPositionToBounds())
 		{
-			int num = this.CalculateCurrentElement();
+			int element = this.CalculateCurrentElement();
 			if (Mathf.Abs(this.fingerVelocity) > this.changeFingerVelocity)
 			{
 				if (this.movementBounds == ElementMovementBounds.ListBounds)
@@ -596,17 +594,17 @@ public class SlideList : StoringMonoBehaviour
 					// A fast flick moves exactly one element from where the drag began, whatever
 					// the drag distance. Indexes can be negative depending on direction, so the
 					// clamp runs on the sign-normalised value and then restores the sign.
-					num = this.startingFocusedElement + (int)Mathf.Sign(this.fingerVelocity);
-					int num2 = (int)Mathf.Sign(-(float)this.intDirection);
-					num = Mathf.Clamp(num * num2, 0, this.elements.Count - 1) * num2;
+					element = this.startingFocusedElement + (int)Mathf.Sign(this.fingerVelocity);
+					int sign = (int)Mathf.Sign(-this.intDirection);
+					element = Mathf.Clamp(element * sign, 0, this.elements.Count - 1) * sign;
 				}
 				else
 				{
 					// In Rotation mode the index is not clamped because the wheel wraps around.
-					num = this.startingFocusedElement + (int)Mathf.Sign(this.fingerVelocity) * -this.intDirection;
+					element = this.startingFocusedElement + (int)Mathf.Sign(this.fingerVelocity) * -this.intDirection;
 				}
 			}
-			this.desiredPosition[this.intAlignment] = this.CalculateDesiredPositionForElement(num);
+			this.desiredPosition[this.intAlignment] = this.CalculateDesiredPositionForElement(element);
 			if (this.softBoundsLimit > 0f)
 			{
 				this.DesiredPosition = this.desiredPosition;
@@ -616,22 +614,21 @@ public class SlideList : StoringMonoBehaviour
 
 	private void SetMovementBounds(float lastElementPosition)
 	{
-		SnapMode snapMode = this.snapMode;
-		if (snapMode != SnapMode.CurrentPage)
+		if (this.snapMode != SnapMode.CurrentPage)
 		{
-			if (snapMode == SnapMode.None)
+			if (this.snapMode == SnapMode.None)
 			{
 				if (this.intDirection < 0)
 				{
 					// In free-scroll mode, the bounds keep the first and last element edges at the
 					// ends of the visible area. The sign of intDirection selects which end is the
 					// minimum.
-					this.sliderPositionMin = this.VisibleArea[this.intAlignment] / 2f + (float)this.intDirection * this.elements[0].Size[this.intAlignment] / 2f;
-					this.sliderPositionMax = -lastElementPosition - this.VisibleArea[this.intAlignment] / 2f - (float)this.intDirection * this.elements[this.elements.Count - 1].Size[this.intAlignment] / 2f;
+					this.sliderPositionMin = this.VisibleArea[this.intAlignment] / 2f + this.intDirection * this.elements[0].Size[this.intAlignment] / 2f;
+					this.sliderPositionMax = -lastElementPosition - this.VisibleArea[this.intAlignment] / 2f - this.intDirection * this.elements[this.elements.Count - 1].Size[this.intAlignment] / 2f;
 					return;
 				}
-				this.sliderPositionMax = -this.VisibleArea[this.intAlignment] / 2f + (float)this.intDirection * this.elements[0].Size[this.intAlignment] / 2f;
-				this.sliderPositionMin = -lastElementPosition + this.VisibleArea[this.intAlignment] / 2f - (float)this.intDirection * this.elements[this.elements.Count - 1].Size[this.intAlignment] / 2f;
+				this.sliderPositionMax = -this.VisibleArea[this.intAlignment] / 2f + this.intDirection * this.elements[0].Size[this.intAlignment] / 2f;
+				this.sliderPositionMin = -lastElementPosition + this.VisibleArea[this.intAlignment] / 2f - this.intDirection * this.elements[this.elements.Count - 1].Size[this.intAlignment] / 2f;
 			}
 		}
 		else if (this.intDirection < 0)
@@ -649,10 +646,9 @@ public class SlideList : StoringMonoBehaviour
 
 	private void SetMovementBlock()
 	{
-		SnapMode snapMode = this.snapMode;
-		if (snapMode != SnapMode.CurrentPage)
+		if (this.snapMode != SnapMode.CurrentPage)
 		{
-			if (snapMode == SnapMode.None)
+			if (this.snapMode == SnapMode.None)
 			{
 				if (this.elements.Count > 0)
 				{
@@ -660,8 +656,8 @@ public class SlideList : StoringMonoBehaviour
 					ListElement listElement2 = this.elements[this.elements.Count - 1];
 					// A free list only allows dragging when the span from the first to the last
 					// element, plus both of their sizes, is longer than the visible area.
-					float num = Mathf.Abs (listElement.transform.localPosition[this.intAlignment] - listElement2.transform.localPosition[this.intAlignment]) + listElement.Size[intAlignment] + listElement2.Size[intAlignment];
-					this.hasEnoughElementsForMovement = num > VisibleArea[intAlignment];
+					float span = Mathf.Abs (listElement.transform.localPosition[this.intAlignment] - listElement2.transform.localPosition[this.intAlignment]) + listElement.Size[intAlignment] + listElement2.Size[intAlignment];
+					this.hasEnoughElementsForMovement = span > VisibleArea[intAlignment];
 				}
 				else
 				{
@@ -688,13 +684,13 @@ public class SlideList : StoringMonoBehaviour
 		int result = 0;
 		// In Rotation mode the current element is the one whose logical position is nearest the
 		// centre. Needs at least one element.
-		float num = Mathf.Abs(this.elementData[0].currentLocalPosition[this.intAlignment]);
+		float nearestDistance = Mathf.Abs(this.elementData[0].currentLocalPosition[this.intAlignment]);
 		for (int i = 1; i < this.elementData.Count; i++)
 		{
-			if (Mathf.Abs(this.elementData[i].currentLocalPosition[this.intAlignment]) < num)
+			if (Mathf.Abs(this.elementData[i].currentLocalPosition[this.intAlignment]) < nearestDistance)
 			{
 				result = i;
-				num = Mathf.Abs(this.elementData[i].currentLocalPosition[this.intAlignment]);
+				nearestDistance = Mathf.Abs(this.elementData[i].currentLocalPosition[this.intAlignment]);
 			}
 		}
 		return result;
@@ -704,7 +700,7 @@ public class SlideList : StoringMonoBehaviour
 	{
 		if (this.movementBounds == ElementMovementBounds.ListBounds)
 		{
-			return (float)elementIndex * this.visibleArea[this.intAlignment];
+			return elementIndex * this.visibleArea[this.intAlignment];
 		}
 		// Shifts the list so the chosen element lands at the centre: current offset minus the
 		// element's position.
@@ -732,37 +728,37 @@ public class SlideList : StoringMonoBehaviour
     {
         element.slideList = this;
         element.transform.parent = this.parent;
-        Vector3 vector = Vector3.forward * this.depthElementOffset;
+        Vector3 localPosition = Vector3.forward * this.depthElementOffset;
         if (this.movementBounds == ElementMovementBounds.Rotation)
         {
             if (this.elements.Count == 0)
             {
-                vector[this.intAlignment] = 0f;
+                localPosition[this.intAlignment] = 0f;
             }
             else
             {
-                ElementData elementData = this.elementData[this.elementData.Count - 1];
+                ElementData previousData = this.elementData[this.elementData.Count - 1];
                 // Rotation elements follow the previous one, separated by half of each size plus
                 // the margin.
-                vector[this.intAlignment] = elementData.currentLocalPosition[this.intAlignment] + (elementData.initialSize[this.intAlignment] / 2f + this.elementMargin + element.Size[this.intAlignment] / 2f) * (float)this.intDirection;
+                localPosition[this.intAlignment] = previousData.currentLocalPosition[this.intAlignment] + (previousData.initialSize[this.intAlignment] / 2f + this.elementMargin + element.Size[this.intAlignment] / 2f) * this.intDirection;
             }
         }
         else
         {
             // In ListBounds mode each element fills one full page, laid out in the list direction.
-            vector[this.intAlignment] = this.visibleArea[this.intAlignment] * (float)this.elements.Count * (float)this.intDirection;
+            localPosition[this.intAlignment] = this.visibleArea[this.intAlignment] * this.elements.Count * this.intDirection;
         }
         this.elementData.Add(new ElementData
         {
-            initialPosition = vector,
-            currentLocalPosition = vector,
+            initialPosition = localPosition,
+            currentLocalPosition = localPosition,
             initialSize = element.Size,
             initialScale = element.transform.localScale
         });
         this.elements.Add(element);
         // Bounds are recomputed from the newest element, so elements must be added in order.
-        this.SetMovementBounds(vector[this.intAlignment]);
-        element.transform.localPosition = vector;
+        this.SetMovementBounds(localPosition[this.intAlignment]);
+        element.transform.localPosition = localPosition;
         this.SetMovementBlock();
         Util.MoveToLayer(element.transform, base.gameObject.layer);
         this.SetUpelementsColliders(element);
@@ -826,25 +822,23 @@ public class SlideList : StoringMonoBehaviour
 	
 	public void SetCurrentElement(ListElement element, bool animate = true)
 	{
-		int num = this.elements.IndexOf(element);
-		int num2 = Mathf.Abs(this.CalculateCurrentElement());
-		if (num >= 0 && num != num2)
+		int index = this.elements.IndexOf(element);
+		int current = Mathf.Abs(this.CalculateCurrentElement());
+		if (index >= 0 && index != current)
 		{
-			this.SetCurrentElement(num, animate);
+			this.SetCurrentElement(index, animate);
 		}
 	}
 
 	public void SwitchToElementByOne(int direction)
 	{
-		this.SetCurrentElement(Mathf.Abs(this.CalculateCurrentElement()) + (int)Mathf.Sign((float)direction));
+		this.SetCurrentElement(Mathf.Abs(this.CalculateCurrentElement()) + (int)Mathf.Sign(direction));
 	}
 
 	public void ClearList()
 	{
-		int num = this.intAlignment;
-		float num2 = 0f;
-		this.currentPosition[this.intAlignment] = num2;
-		this.desiredPosition[num] = num2;
+		this.currentPosition[this.intAlignment] = 0f;
+		this.desiredPosition[this.intAlignment] = 0f;
 		this.elements.Clear();
 		this.elementData.Clear();
 		this.SetMovementBlock();
@@ -872,12 +866,12 @@ public class SlideList : StoringMonoBehaviour
 
 	private void CreateBlockingColliders()
 	{
-		GameObject gameObject = new GameObject("CollisionBlockers");
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
-		gameObject.transform.localScale = Vector3.one;
-		this.CreateBlockers(gameObject.transform);
+		GameObject blockers = new GameObject("CollisionBlockers");
+		blockers.transform.parent = base.transform;
+		blockers.transform.localPosition = Vector3.zero;
+		blockers.transform.localRotation = Quaternion.identity;
+		blockers.transform.localScale = Vector3.one;
+		this.CreateBlockers(blockers.transform);
 		this.SetBlockers();
 	}
 
@@ -886,17 +880,17 @@ public class SlideList : StoringMonoBehaviour
 		this.blockingColliders = new BoxCollider[2];
 		for (int i = 0; i < 2; i++)
 		{
-			GameObject gameObject = new GameObject("CollisionBlocker" + (i + 1), new Type[]
+			GameObject blocker = new GameObject("CollisionBlocker" + (i + 1), new Type[]
 			{
 				typeof(BoxCollider),
 				typeof(ObserverCollider)
 			});
-			gameObject.layer = base.gameObject.layer;
-			gameObject.transform.parent = parent;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localRotation = Quaternion.identity;
-			gameObject.transform.localScale = Vector3.one;
-			this.blockingColliders[i] = gameObject.GetComponent<BoxCollider>();
+			blocker.layer = base.gameObject.layer;
+			blocker.transform.parent = parent;
+			blocker.transform.localPosition = Vector3.zero;
+			blocker.transform.localRotation = Quaternion.identity;
+			blocker.transform.localScale = Vector3.one;
+			this.blockingColliders[i] = blocker.GetComponent<BoxCollider>();
 		}
 	}
 
@@ -910,38 +904,38 @@ public class SlideList : StoringMonoBehaviour
 		Camera cam = PlacementManager.Instance.Cam;
 		// The half-height of the orthographic view, widened by the aspect ratio for horizontal
 		// lists, gives the half-extent of the screen along the slide axis.
-		float num = cam.orthographicSize;
+		float halfScreen = cam.orthographicSize;
 		if (this.alignment == Alignment.Horizontal)
 		{
-			num *= (PlacementManager.ScreenWidth / PlacementManager.ScreenHeight);
+			halfScreen *= (PlacementManager.ScreenWidth / PlacementManager.ScreenHeight);
 		}
 
-		float num2 = base.transform.localPosition[this.intAlignment] + this.BoxCol.center[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment];
+		float listCentre = base.transform.localPosition[this.intAlignment] + this.BoxCol.center[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment];
 		// Each blocker covers the space from one edge of the list's collider to the screen edge,
 		// so touches outside the list are caught. Collider values are divided by the local scale
 		// to get the blockers' units.
-		float num3 = num - num2 - this.BoxCol.size[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment] / 2f;
-		float num4 = num + num2 - this.BoxCol.size[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment] / 2f;
-		int num5 = (this.intAlignment + 1) % 2;
+		float firstBlockerLength = halfScreen - listCentre - this.BoxCol.size[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment] / 2f;
+		float secondBlockerLength = halfScreen + listCentre - this.BoxCol.size[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment] / 2f;
+		int crossAxis = (this.intAlignment + 1) % 2;
 		this.blockingColliders[0].size = new Vector3
 		{
-			[this.intAlignment] = num3,
-			[num5] = this.BoxCol.size[num5] / this.BoxCol.transform.localScale[num5]
+			[this.intAlignment] = firstBlockerLength,
+			[crossAxis] = this.BoxCol.size[crossAxis] / this.BoxCol.transform.localScale[crossAxis]
 		};
 		this.blockingColliders[1].size = new Vector3
 		{
-			[this.intAlignment] = num4,
-			[num5] = this.BoxCol.size[num5] / this.BoxCol.transform.localScale[num5]
+			[this.intAlignment] = secondBlockerLength,
+			[crossAxis] = this.BoxCol.size[crossAxis] / this.BoxCol.transform.localScale[crossAxis]
 		};
-		Vector3 zero = Vector3.zero;
+		Vector3 blockerPosition = Vector3.zero;
 		// The blockers sit slightly in front of the list along z so they are hit first.
-		zero.z = -.9f;
-		zero[this.intAlignment] = this.BoxCol.size[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment] / 2f + this.blockingColliders[0].size[this.intAlignment] / 2f + this.BoxCol.center[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment];
-		zero[num5] = this.BoxCol.center[num5] / this.BoxCol.transform.localScale[num5];
-		this.blockingColliders[0].transform.localPosition = zero;
-		zero[this.intAlignment] = -(this.BoxCol.size[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment] / 2f + this.blockingColliders[1].size[this.intAlignment] / 2f) + this.BoxCol.center[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment];
-		zero[num5] = this.BoxCol.center[num5] / this.BoxCol.transform.localScale[num5];
-		this.blockingColliders[1].transform.localPosition = zero;
+		blockerPosition.z = -.9f;
+		blockerPosition[this.intAlignment] = this.BoxCol.size[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment] / 2f + this.blockingColliders[0].size[this.intAlignment] / 2f + this.BoxCol.center[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment];
+		blockerPosition[crossAxis] = this.BoxCol.center[crossAxis] / this.BoxCol.transform.localScale[crossAxis];
+		this.blockingColliders[0].transform.localPosition = blockerPosition;
+		blockerPosition[this.intAlignment] = -(this.BoxCol.size[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment] / 2f + this.blockingColliders[1].size[this.intAlignment] / 2f) + this.BoxCol.center[this.intAlignment] / this.BoxCol.transform.localScale[this.intAlignment];
+		blockerPosition[crossAxis] = this.BoxCol.center[crossAxis] / this.BoxCol.transform.localScale[crossAxis];
+		this.blockingColliders[1].transform.localPosition = blockerPosition;
 	}
 
 	private void SetupColliders()
