@@ -85,10 +85,10 @@ public class ListElementClipping : MonoBehaviour {
 	
 
 	
-	void HandleListElementAdded (ListElement obj)
+	void HandleListElementAdded (ListElement element)
 	{
 		//get planes from list element
-		exPlane[] planes = obj.GetComponentsInChildren<exPlane>(true);
+		exPlane[] planes = element.GetComponentsInChildren<exPlane>(true);
 		if (PlacementManager.Instance.Cam != null)
 		{
 			if (planes != null)
@@ -108,10 +108,10 @@ public class ListElementClipping : MonoBehaviour {
 		}
 	}
 	
-	void HandleListListVisibleAreaChanged (Vector2 obj)
+	void HandleListListVisibleAreaChanged (Vector2 visibleArea)
 	{
-		clipping.width = obj.x;
-		clipping.height = obj.y;
+		clipping.width = visibleArea.x;
+		clipping.height = visibleArea.y;
 	}
 	
 	public enum ClipArea

@@ -38,10 +38,10 @@ public class PrefSwitchButtonCommand : SwitchButtonCommand
     {
     }
 
-    protected override void HandleButtonStateChange(bool obj, SwitchButton button)
+    protected override void HandleButtonStateChange(bool state, SwitchButton button)
     {
-        base.HandleButtonStateChange(obj, button);
-        RemotePrefsAgent.SetInt(pref.ToString(), ParkingGame.Util.BoolToInt(obj));
-        SetValue(obj);
+        base.HandleButtonStateChange(state, button);
+        RemotePrefsAgent.SetInt(pref.ToString(), ParkingGame.Util.BoolToInt(state));
+        SetValue(state);
     }
 }

@@ -64,18 +64,18 @@ public class SetGarageVehicleName : MonoBehaviour
         
     }
 
-    private void HandleCurrentGarageVehicleTypeChanged(VehicleType obj)
+    private void HandleCurrentGarageVehicleTypeChanged(VehicleType vehicleType)
     {
 
         string aliasesString;
 
-        if (aliases.TryGetValue(obj, out aliasesString))
+        if (aliases.TryGetValue(vehicleType, out aliasesString))
         {
             label.Text = aliasesString;
         }
         else
         {
-            label.Text = obj.ToString();
+            label.Text = vehicleType.ToString();
         }
     }
 

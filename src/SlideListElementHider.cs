@@ -59,9 +59,9 @@ public class SlideListElementHider : MonoBehaviour
 	{
 		// All elements are made visible while the list moves, so items can scroll into view;
 		// hiding is applied again when focus changes.
-		foreach (ListElement elements in this.list.elements)
+		foreach (ListElement element in this.list.elements)
 		{
-			Util.MoveToLayer(elements.transform, this.visibleLayer);
+			Util.MoveToLayer(element.transform, this.visibleLayer);
 		}
 	}
 
@@ -75,11 +75,11 @@ public class SlideListElementHider : MonoBehaviour
 		{
 			if (this.hideOutsideAreaOnly)
 			{
-				float value = this.list.elements[i].transform.position[(int)this.list.alignment] - this.list.elements[i].Size[(int)this.list.alignment] / 2f;
-				float value2 = this.list.elements[i].transform.position[(int)this.list.alignment] + this.list.elements[i].Size[(int)this.list.alignment] / 2f;
+				float elementStart = this.list.elements[i].transform.position[(int)this.list.alignment] - this.list.elements[i].Size[(int)this.list.alignment] / 2f;
+				float elementEnd = this.list.elements[i].transform.position[(int)this.list.alignment] + this.list.elements[i].Size[(int)this.list.alignment] / 2f;
 				// An element is hidden only when it lies entirely outside the area; partly visible
 				// elements stay on the visible layer.
-				if (value2 < this.minAreaPosition || value > this.maxAreaPosition)
+				if (elementEnd < this.minAreaPosition || elementStart > this.maxAreaPosition)
 				{
 					this.HideListElement(this.list.elements[i]);
 				}
