@@ -101,10 +101,10 @@ public class PauseManager : MonoBehaviour
 	/// <summary>
 	/// Handles pausing when menu is open
 	/// </summary>
-	protected virtual void HandleMenuManagerInstanceMenuOpen (MenuWindow obj)
+	protected virtual void HandleMenuManagerInstanceMenuOpen (MenuWindow menu)
 	{
 		// Ignores other menus and reopening while a prior pause state is already recorded.
-		if (!this.pauseStateBeforeMenuOpen && obj.name == menuName)
+		if (!this.pauseStateBeforeMenuOpen && menu.name == menuName)
 		{
 		    if (MenuManager.Instance.WindowsInCycle==0 && GameManager.Instance.GameState!=GameState.EndGameScreen)
 		    {
@@ -129,10 +129,10 @@ public class PauseManager : MonoBehaviour
 	/// <summary>
 	/// Handles pausing when menu closed
 	/// </summary>
-	protected virtual void HandleMenuManagerInstanceMenuClose (MenuWindow obj)
+	protected virtual void HandleMenuManagerInstanceMenuClose (MenuWindow menu)
 	{
 		// Only handles the pause menu closing as the last window, while the level is still paused.
-		if (GameManager.Instance != null && GameManager.Instance.GameState != GameState.EndGameScreen && MenuManager.Instance.WindowsInCycle==0 && GameManager.Instance.IsPaused && obj.name == menuName)
+		if (GameManager.Instance != null && GameManager.Instance.GameState != GameState.EndGameScreen && MenuManager.Instance.WindowsInCycle==0 && GameManager.Instance.IsPaused && menu.name == menuName)
 		{
 		    if (!this.pauseStateBeforeMenuOpen )
             {
