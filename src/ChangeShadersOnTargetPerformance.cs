@@ -88,7 +88,7 @@ public class ChangeShadersOnTargetPerformance : ChangeParametersOnTargetPerforma
 	{
 		// The menu scene is processed at once. Other scenes wait for LevelLoaded, and only if a
 		// GameManager exists by then.
-		if(sceneName=="menu"){
+		if(sceneName==UnitySceneManager.MenuSceneName){
 			LevelLoaded();
 		}else if(GameManager.Instance!=null){
 			GameManager.Instance.LevelLoaded += HandleLevelLoaded;

@@ -84,8 +84,8 @@ namespace AndroidTools
 		{
 			minFPSToChangeQuality = 35;
 			minFPSToMediumQuality = 45;
-			mediumQualityName = 3;
-			slowQualityName = 0;
+			mediumQualityName = (int)Performance.DevicePerformanceClass.Medium_Slow;
+			slowQualityName = (int)Performance.DevicePerformanceClass.Slow;
 			doFPSMesurement = false;
 			minFPSInMenuToSlowQuality = 30;
 			minFPSInMenuToMediumQuality = 45;
@@ -132,14 +132,14 @@ namespace AndroidTools
 			Performance.DevicePerformance.Instance.PerformanceInitialized -= DevicePerformanceInitialized;
 
 			// A stored value of -1 means no quality has been saved yet. The first choice is the
-			// slow class on slow devices, otherwise class 4, and it is saved at once.
+			// slow class on slow devices, otherwise the fast one, and it is saved at once.
 			currentQuality = PlayerPrefs.GetInt(QualitySelected, -1);
 			if(currentQuality == -1)
 			{
 				if(Performance.DevicePerformance.Instance.ClassSlowerEqual(Performance.DevicePerformanceClass.Slow))
 					currentQuality = slowQualityName;
 				else
-					currentQuality = 4;
+					currentQuality = (int)Performance.DevicePerformanceClass.Fast;
 				
 				PlayerPrefs.SetInt(QualitySelected, currentQuality);
 			}

@@ -103,7 +103,7 @@ namespace AndroidTools
 
 		void HandleLoadSceneFinished (string sceneName)
 		{
-			if(sceneName == "menu")
+			if(sceneName == UnitySceneManager.MenuSceneName)
 				CoroutineHost.HostCoroutine(StartMemuTest());
 			
 			// The handler unsubscribes only once a GameManager exists; until then, every loaded
